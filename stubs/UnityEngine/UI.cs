@@ -1,0 +1,42 @@
+// Stand-in for Unity's UI (UnityEngine.UI, UnityEngine.EventSystems): graphics that hold their values
+// and an event system that remembers its selection, written from how the game's scripts call them.
+namespace UnityEngine.UI
+{
+	/// <summary>A UI element with a colour.</summary>
+	public class Graphic : Behaviour
+	{
+		public Color color { get; set; } = Color.white;
+	}
+
+	/// <summary>A UI image.</summary>
+	public class Image : Graphic
+	{
+		public Sprite sprite { get; set; }
+		public float fillAmount { get; set; } = 1f;
+	}
+
+	/// <summary>A UI text.</summary>
+	public class Text : Graphic
+	{
+		public string text { get; set; } = "";
+		public int fontSize { get; set; } = 14;
+		public Font font { get; set; }
+	}
+
+	/// <summary>A UI button.</summary>
+	public class Button : Behaviour
+	{
+		public bool interactable { get; set; } = true;
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	/// <summary>Which UI element is selected.</summary>
+	public class EventSystem : Behaviour
+	{
+		public static EventSystem current { get; set; }
+		public GameObject currentSelectedGameObject { get; private set; }
+		public void SetSelectedGameObject (GameObject selected) { currentSelectedGameObject = selected; }
+	}
+}
