@@ -24,6 +24,7 @@ namespace UnityEngine
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>> ();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action> ();
 		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object> ();
+		static readonly Dictionary<(string, Type), Object> typedResources = new Dictionary<(string, Type), Object> ();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float> ();
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode> ();
 		internal static HashSet<KeyCode> down = new HashSet<KeyCode> (), nextDown = new HashSet<KeyCode> ();
@@ -40,7 +41,7 @@ namespace UnityEngine
 		/// <summary>An empty world, time 0, input clear, scenes forgotten.</summary>
 		public static void Reset ()
 		{
-			all.Clear (); invokes.Clear (); destroys.Clear (); scenes.Clear (); resources.Clear ();
+			all.Clear (); invokes.Clear (); destroys.Clear (); scenes.Clear (); resources.Clear (); typedResources.Clear ();
 			axes.Clear (); held.Clear (); down.Clear (); nextDown.Clear (); buttons.Clear (); nextButtons.Clear ();
 			click = nextClick = null;
 			pendingScene = null; pendingAsync = null; fixedAcc = 0;
@@ -61,8 +62,10 @@ namespace UnityEngine
 
 		/// <summary>An asset GameObject: not in any scene, not updated, not found.</summary>
 		public static GameObject Prefab (string name) { return new GameObject (name) { isPrefab = true }; }
-		public static void AddResource (string path, Object asset) { resources[path] = asset; }
+		public static void AddResource (string path, Object asset) { resources[path] = asset; typedResources[(path, asset.GetType ())] = asset; }
 		internal static Object Resource (string path) { return resources.TryGetValue (path, out Object o) ? o : null; }
+		/// <summary>Assets of different types may share a path, as in a Resources folder.</summary>
+		internal static T Resource<T> (string path) where T : Object { return typedResources.TryGetValue ((path, typeof(T)), out Object o) ? (T)o : Resource (path) as T; }
 
 		public static void SetAxis (string name, float value) { axes[name] = value; }
 		public static void SetKey (KeyCode key, bool held)
@@ -360,7 +363,7 @@ namespace UnityEngine
 	/// <summary>Assets the host registered by path.</summary>
 	public static class Resources
 	{
-		public static T Load<T> (string path) where T : Object { return Host.Resource (path) as T; }
+		public static T Load<T> (string path) where T : Object { return Host.Resource<T> (path); }
 		public static Object Load (string path) { return Host.Resource (path); }
 	}
 

@@ -664,7 +664,7 @@ namespace UnityEngine {
 		// 0..1 inclusive at both ends.
 		public static float value { get { return (float)(s_Rng.Next(0, 16777217) / 16777216.0); } }
 		public static float Range(float min, float max) { return min + (max - min) * value; }
-		public static int Range(int min, int max) { return max <= min ? min : s_Rng.Next(min, max); }
+		public static int Range(int min, int max) { return max == min ? min : max < min ? min - s_Rng.Next(0, min - max) : s_Rng.Next(min, max); }
 
 		public static Vector2 insideUnitCircle {
 			get {
