@@ -23,8 +23,7 @@ namespace UnityEngine
 		internal static readonly List<Pending> invokes = new List<Pending> ();
 		static readonly List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>> ();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action> ();
-		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object> ();
-		static readonly Dictionary<(string, Type), Object> typedResources = new Dictionary<(string, Type), Object> ();
+		static readonly List<KeyValuePair<string, Object>> resources = new List<KeyValuePair<string, Object>> ();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float> ();
 		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode> ();
 		internal static HashSet<KeyCode> down = new HashSet<KeyCode> (), nextDown = new HashSet<KeyCode> ();
@@ -41,7 +40,7 @@ namespace UnityEngine
 		/// <summary>An empty world, time 0, input clear, scenes forgotten.</summary>
 		public static void Reset ()
 		{
-			all.Clear (); invokes.Clear (); destroys.Clear (); scenes.Clear (); resources.Clear (); typedResources.Clear ();
+			all.Clear (); invokes.Clear (); destroys.Clear (); scenes.Clear (); resources.Clear ();
 			axes.Clear (); held.Clear (); down.Clear (); nextDown.Clear (); buttons.Clear (); nextButtons.Clear ();
 			click = nextClick = null;
 			pendingScene = null; pendingAsync = null; fixedAcc = 0;
@@ -62,10 +61,9 @@ namespace UnityEngine
 
 		/// <summary>An asset GameObject: not in any scene, not updated, not found.</summary>
 		public static GameObject Prefab (string name) { return new GameObject (name) { isPrefab = true }; }
-		public static void AddResource (string path, Object asset) { resources[path] = asset; typedResources[(path, asset.GetType ())] = asset; }
-		internal static Object Resource (string path) { return resources.TryGetValue (path, out Object o) ? o : null; }
 		/// <summary>Assets of different types may share a path, as in a Resources folder.</summary>
-		internal static T Resource<T> (string path) where T : Object { return typedResources.TryGetValue ((path, typeof(T)), out Object o) ? (T)o : Resource (path) as T; }
+		public static void AddResource (string path, Object asset) { resources.Add (new KeyValuePair<string, Object> (path, asset)); }
+		internal static T Resource<T> (string path) where T : Object { return resources.Where (r => r.Key == path).Select (r => r.Value).OfType<T> ().FirstOrDefault (); }
 
 		public static void SetAxis (string name, float value) { axes[name] = value; }
 		public static void SetKey (KeyCode key, bool held)
@@ -364,7 +362,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static T Load<T> (string path) where T : Object { return Host.Resource<T> (path); }
-		public static Object Load (string path) { return Host.Resource (path); }
 	}
 
 	/// <summary>Memory figures from the runtime.</summary>
