@@ -29,6 +29,8 @@ namespace UnityEngine
 		public bool mute { get; set; }
 		public bool isPlaying { get { return endTime >= 0 && (loop || Time.time < endTime); } }
 		public float time { get { return isPlaying && clip != null ? Time.time - (endTime - clip.length) : 0f; } }
+		/// <summary>Stand-in only (not Unity): the volumeScale of the last PlayOneShot heard.</summary>
+		public float lastOneShotVolume { get; private set; }
 
 		bool Playable (AudioClip c)
 		{
@@ -43,7 +45,7 @@ namespace UnityEngine
 		{
 			if (Playable (clip) && clip != null) endTime = Time.time + clip.length;
 		}
-		public void PlayOneShot (AudioClip clip, float volumeScale = 1f) { Playable (clip); }
+		public void PlayOneShot (AudioClip clip, float volumeScale = 1f) { if (Playable (clip)) lastOneShotVolume = volumeScale; }
 		public void Stop () { endTime = -1f; }
 		public void Pause () { endTime = -1f; }
 		internal override void OnEnabledChanged () { if (!enabled) Stop (); }
