@@ -485,7 +485,7 @@ public class Spk_Ambient : MonoBehaviour {
 				wsp_intvl = new float[_wsp_intvl.Length];
 				_wsp_intvl.CopyTo(wsp_intvl, 0);
 
-				wsp_oriIntvl = new float[wsp_oriIntvl.Length];
+				wsp_oriIntvl = new float[_wsp_oriIntvl.Length];
 				_wsp_oriIntvl.CopyTo(wsp_oriIntvl, 0);
 
 				wsp_intvlOff = new float[_wsp_intvlOff.Length];

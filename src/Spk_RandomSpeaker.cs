@@ -8,7 +8,7 @@ public class Spk_RandomSpeaker : MonoBehaviour {
 
 	[Header("Main Params")]
 	public float masterVolume;
-	private float curVol;
+	private float curVol = 1f;
 
 	private bool turnedOn;
 	public bool playOnAwake;
@@ -102,8 +102,6 @@ public class Spk_RandomSpeaker : MonoBehaviour {
 				}
 			}
 			
-			// curVol is only set when dynamicVolume is on. Otherwise it stays 0 and the source is
-			// silent.
 			aus.volume = curVol * masterVolume;	
 		}
 	}
