@@ -428,13 +428,14 @@ public class AudioTests : SceneTest
 		Assert.All (all, s => Assert.Equal (fade ? .6f : .9f, s.volume, 4));
 	}
 
-	/// J38 Mistake: no target speaker logs an error (Start then throws on the null, as its comment says).
+	/// J38 Mistake: no target speaker logs an error (Start then fails on the null, as its comment says).
 	[Fact]
 	public void VolumeControllerWithoutSpeakerLogs ()
 	{
 		var vc = Add<Spk_VolumeController> (Make ("Vc"), v => v.targetObject = Make ("T").transform);
-		Assert.Throws<NullReferenceException> (() => Host.Frame ());
+		Host.Frame ();
 		Assert.Contains (Host.Logged, l => l.Contains ("needs a target AudioSource"));
+		Assert.Contains ("Error: NullReferenceException: Object reference not set to an instance of an object.", Host.Logged);
 		Assert.False (vc.enabled);
 	}
 

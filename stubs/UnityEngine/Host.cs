@@ -189,7 +189,8 @@ namespace UnityEngine
 			try {
 				m.Invoke (mb, m.GetParameters ().Length == 0 ? null : new[] { arg });
 			} catch (TargetInvocationException e) {
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
+				// As in Unity, a script's exception is logged and the player goes on.
+				Debug.LogError (e.InnerException.GetType ().Name + ": " + e.InnerException.Message);
 			}
 			return true;
 		}
