@@ -328,7 +328,9 @@ public class CharacterTests : SceneTest
 		Assert.Equal (20f, Z (head), 2);
 		Assert.Equal (0f, Z (fng), 2);
 		Assert.NotEqual (0f, body.transform.position.x);
-		spa.curVel = 2; sp.transform.position = new Vector3 (10, 9, 0); Host.Run (0.1f);
+		sp.transform.position = new Vector3 (10, 9, 0); Host.Run (0.1f);
+		Assert.DoesNotContain ("Esp: laugh", Host.Heard);
+		spa.curVel = 2; Host.Run (0.1f);
 		Assert.Equal ("Esp: laugh", Host.Heard.Last ());
 		Assert.Equal (2f, F (cc, "sk_oriTimes"));
 		Assert.True (sho.transform.position.y > 6);
@@ -439,9 +441,11 @@ public class CharacterTests : SceneTest
 		var atmo = Add<Pt_AtmoChanger> (cc.gameObject, a => { a.cam = cam; a.pt0_camColor = Color.red; });
 		var tr = Make ("Track"); var ta = Add<AudioSource> (tr); Add<Spk_Track> (tr, t => { t.aus = ta; t.masterVolume = 1; t.fadeSpeed = 0.5f; });
 		var tp = Make ("Player"); var pa = Add<AudioSource> (tp); Add<TrackPlayer> (tp, t => { t._aus = pa; t.masterVolume = 1; t.fadeSpeed = 1; });
+		var amb = Make ("Amb", 0); Add<AudioSource> (amb); Add<AudioSource> (amb);
+		var sa = Add<Spk_Ambient> (amb, a => { a.amb_clip = Clip ("amb", 5); a.wind = Add<Wind_WindBlow> (Make ("Wind", 100)); });
 		var ep = Ending (cc, sp, e => {
 			e.scenes = new[] { new Vector3 (1, 2, -10), new Vector3 (3, 4, -10) }; e.sceneCamSize = new[] { 3f, 4f }; e.sceneStartSec = 0.5f; e.sceneWaitSec = 1;
-			e.sceneSepaSec = 0.5f; e.fadeOutSec = e.fadeInSec = 0.2f; e.changeAtmo = atmo; e.endingTrack = Clip ("ending", 60); e.trackVolume = 0.8f; e.trackStartSec = 0.3f;
+			e.sceneSepaSec = 0.5f; e.fadeOutSec = e.fadeInSec = 0.2f; e.changeAtmo = atmo; e.changeAmb = sa; e.endingTrack = Clip ("ending", 60); e.trackVolume = 0.8f; e.trackStartSec = 0.3f;
 		});
 		Host.Frame (); ep.TurnOn (); Host.Frame ();
 		Assert.True (sp.GetComponent<Rigidbody2D> ().isKinematic);
@@ -449,6 +453,8 @@ public class CharacterTests : SceneTest
 		Assert.False (spm.canMove || sp.GetComponent<Spidie_Animator> ().canMove);
 		Host.Run (0.7f);
 		Assert.Equal (Color.red, cam.backgroundColor);
+		Assert.Equal (2, Host.Heard.Count (h => h == "Amb: amb"));
+		Assert.True (sa.playBirdSongs);
 		Assert.Equal (new Vector3 (1, 2, -10), cc.transform.position);
 		Assert.Equal (3f, cam.orthographicSize);
 		Assert.Contains ("Track: ending", Host.Heard);
