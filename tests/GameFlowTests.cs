@@ -292,11 +292,14 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (1f, Object.FindObjectOfType<GameController> ().fd_sprite.color.a);
 	}
 
-	// J14 mistake: an empty action key warns once and the menu never opens.
-	[Fact]
-	public void EmptyActionKeyWarnsAndKeepsTheMenuOff ()
+	// J14 mistakes: an empty action key or a missing button warns once and the menu never opens.
+	[Theory]
+	[InlineData ("", false)]
+	[InlineData ("Pause", true)]
+	public void MissingActionKeyOrButtonWarnsAndKeepsTheMenuOff (string key, bool noQuitButton)
 	{
-		PauseMenu pm = Pause ("");
+		PauseMenu pm = Pause (key);
+		if (noQuitButton) pm.btn_quit = null;
 		Host.Frame ();
 		Host.PressButton ("Pause");
 		Host.Run (.2f);
