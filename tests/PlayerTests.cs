@@ -62,8 +62,11 @@ public class PlayerTests : SceneTest
 		});
 	}
 
+	static void Controller () { Add<GameController> (Make ("GC"), c => { c.cam = Add<Camera> (Make ("Cam")); c.levelName = "Level"; }); }
+
 	static float Step (Spidie_Mover m) { float x = m.transform.position.x; Host.Frame (.02f); return m.transform.position.x - x; }
 
+	// Held input ramps the step to movingSpeed on the road at toGroundOffset, the shadow fades with height, release resets the ramp.
 	[Fact]
 	public void J19_MoverRampsWalksAndFadesShadow ()
 	{
@@ -83,6 +86,7 @@ public class PlayerTests : SceneTest
 		Assert.Equal (.008f, Step (m), 4);
 	}
 
+	// On a 20 degree road the walker turns by rotationSpeed a step to the normal and walks up it.
 	[Fact]
 	public void J19_MoverTurnsToSlopeByRotationSpeed ()
 	{
@@ -97,6 +101,7 @@ public class PlayerTests : SceneTest
 		Assert.True (m.transform.position.y > y);
 	}
 
+	// Input into a WorldLimit wall is dropped (after the step that first sees it); input away still walks.
 	[Fact]
 	public void J19_WorldLimitDropsInputIntoIt ()
 	{
@@ -110,6 +115,7 @@ public class PlayerTests : SceneTest
 		Assert.True (m.transform.position.x < -.3f);
 	}
 
+	// Walking either way, legs cycle F/M/B with the left side out of phase, hands switch, Speed follows, the tail finds tailHeight.
 	[Theory, InlineData (1), InlineData (-1)]
 	public void J20_AnimatorStepsLegsOutOfPhase (float dir)
 	{
@@ -132,6 +138,7 @@ public class PlayerTests : SceneTest
 		Assert.Equal (30f, Z (a.tail), 3);
 	}
 
+	// A leg whose ray reaches the road in its M phase is locked and blended towards B (a free leg sits at M, 0).
 	[Fact]
 	public void J20_LandedLegIsLockedAndBlendedBack ()
 	{
@@ -141,6 +148,7 @@ public class PlayerTests : SceneTest
 		Assert.InRange (Z (a.legR_0_trans[0]), -29f, -1f);
 	}
 
+	// The speed offset is 0 outside the box and targetValue inside, where the walker steps faster.
 	[Fact]
 	public void J21_StatsChangerSetsSpeedOffsetInsideItsBox ()
 	{
@@ -154,6 +162,7 @@ public class PlayerTests : SceneTest
 		Assert.Equal (.12f, Step (m), 4);
 	}
 
+	// After TurnOn movingSpeed falls towards minSpeed near the stopper (at once or in steps); TurnOff freezes it.
 	[Theory, InlineData (0f), InlineData (2f)]
 	public void J21_StopperSlowsTowardsMinSpeedUntilTurnOff (float steps)
 	{
@@ -164,7 +173,7 @@ public class PlayerTests : SceneTest
 		while (m.transform.position.x < 3) Host.Frame (.02f);
 		Host.Frame (.02f);
 		float x0 = m.transform.position.x;
-		Assert.Equal (Mathf.Lerp (.01f, .06f, Mathf.InverseLerp (5, 0, x0 - steps * 1.25f)), m.movingSpeed, 5);
+		Assert.Equal (Mathf.Lerp (.01f, .06f, Mathf.InverseLerp (5, 0, x0 - (steps > 0 ? 2.5f : 0))), m.movingSpeed, 5);
 		s.TurnOff ();
 		float v = m.movingSpeed;
 		Host.Run (.2f, .02f);
@@ -172,6 +181,7 @@ public class PlayerTests : SceneTest
 		Assert.Equal (v, m.movingSpeed);
 	}
 
+	// Landing plays land+overlap once per entry and not within interval; the hand speaker plays every landing; entered follows.
 	[Fact]
 	public void J22_LandingSoundsThrottledAndHandSpeakerPlaysEachLanding ()
 	{
@@ -198,6 +208,7 @@ public class PlayerTests : SceneTest
 		Assert.Equal (new[] { "Hand: land", "Hand: over", "Spk: step" }, Host.Heard.Skip (4));
 	}
 
+	// Mistake: a missing AudioSource or Rigidbody2D logs a warning and disables the landing speaker.
 	[Theory, InlineData (false), InlineData (true)]
 	public void J22_LandingWithoutAudioSourceOrRigidbodyWarnsAndDisables (bool withSource)
 	{
@@ -207,5 +218,127 @@ public class PlayerTests : SceneTest
 		Host.Frame ();
 		Assert.False (l.enabled);
 		Assert.Contains ("Warning: Spk_SpidieLanding needs AudioSource and Rigidbody2D components. (Hand)", Host.Logged);
+	}
+
+	// Blades bend by closeness, signed by the side the walker comes from, return (one bouncing), one rustle per approach.
+	[Fact]
+	public void J23_GrassShakerBendsAwayAndReturns ()
+	{
+		Spidie_Mover m = Walker ();
+		GameObject g = Make ("Grass", 3, 1);
+		Add<AudioSource> (g);
+		Transform a = Make ("A", 3, 1, g.transform).transform, b = Make ("B", 3, 1, g.transform).transform;
+		Add<GrassShaker> (g, s => { s.target = m.transform; s.targetGrass = new[] { a, b }; s.targetDistance = 1; s.startCulcDistance = 4; s.maxAngle = new float[] { 20, 20 };
+			s.shakingSpeed = new float[] { 200, 200 }; s.bounce = new[] { false, true }; s.bounceFallOffRatio = .5f; s.shakingSound = true; s.ss_osClips = new[] { Clip ("rustle") }; });
+		float lo = 0, hi = 0, loB = 0;
+		System.Action<float> walk = dir => {
+			Host.SetAxis ("Horizontal", dir);
+			while (m.transform.position.x * dir < 3 + 2 * dir) {
+				Host.Frame (.02f);
+				float d = Mathf.Abs (3 - m.transform.position.x);
+				if (d < .9f) Assert.Equal (20 * (1 - d), Mathf.Abs (Z (a)), 3);
+				lo = Mathf.Min (lo, Z (a)); hi = Mathf.Max (hi, Z (a)); loB = Mathf.Min (loB, Z (b));
+			}
+			Host.SetAxis ("Horizontal", 0);
+			Host.Run (.3f, .02f);
+		};
+		walk (1);
+		Assert.True (hi > 19 && lo == 0);
+		Assert.Equal (-10f, loB, 3);
+		Assert.Equal (new[] { "Grass: rustle" }, Host.Heard);
+		walk (-1);
+		Assert.True (lo < -19);
+		Assert.Equal (0f, Z (a), 3);
+		Assert.Equal (0f, Z (b), 3);
+		Assert.Equal (2, Host.Heard.Count);
+	}
+
+	// Shakables sway to shakeAngle (+offset) by the walker direction, lurch by lurchPower, and freeze when it stops.
+	[Fact]
+	public void J23_SpidieGrassShakerSwaysAndLurchesWithTheWalker ()
+	{
+		Spidie_Animator sa = Legs (Walker ());
+		GameObject g = Make ("Grass", 3, 1);
+		Transform a = Make ("A", 3, 1, g.transform).transform, b = Make ("B", 3, 1, g.transform).transform;
+		Add<Spidie_GrassShaker> (g, s => { s._spa = sa; s.shakables = new[] { a, b }; s.shakeAngle = 10; s.shakeAngleOffset = new float[] { 5 }; s.shakeSpeed = 100; s.lurchPower = .1f; s.lurchOffset = new float[2]; s.lurchSpeed = 1; });
+		Host.SetAxis ("Horizontal", 1);
+		var ys = new List<float> ();
+		for (int i = 0; i < 60; i++) { Host.Frame (.02f); ys.Add (a.localPosition.y); }
+		Assert.Equal (new[] { 15f, 10f }, new[] { Z (a), Z (b) });
+		Assert.Equal (.1f, ys.Max (), 4);
+		Assert.Equal (-.1f, ys.Min (), 4);
+		Host.SetAxis ("Horizontal", -1);
+		Host.Run (.8f, .02f);
+		Assert.Equal (new[] { -15f, -10f }, new[] { Z (a), Z (b) });
+		Host.SetAxis ("Horizontal", 0);
+		Host.Frame (.02f);
+		float y = a.localPosition.y;
+		Host.Run (.2f, .02f);
+		Assert.Equal (y, a.localPosition.y);
+		Assert.Equal (-15f, Z (a));
+	}
+
+	// Mistake: no shakables or no animator logs an error and nothing moves.
+	[Theory, InlineData (true), InlineData (false)]
+	public void J23_SpidieGrassShakerWithoutShakablesOrAnimatorErrsAndStaysStill (bool noAnimator)
+	{
+		Spidie_Animator sa = Legs (Walker ());
+		Transform a = Make ("A", 3, 1).transform;
+		Add<Spidie_GrassShaker> (Make ("Grass", 3, 1), s => { s._spa = noAnimator ? null : sa; s.shakables = noAnimator ? new[] { a } : new Transform[0]; s.shakeAngle = 10; s.shakeSpeed = 100; s.lurchOffset = new float[1]; });
+		Host.SetAxis ("Horizontal", 1);
+		Host.Run (.4f, .02f);
+		Assert.Contains ("Error: I can't enable Spidie_GrassShaker! Check your params fool!(Grass)", Host.Logged);
+		Assert.Equal (0f, Z (a));
+	}
+
+	// The flower takes its playthrough position, leans with the walker and back, blooms once (light fade, flare, sprite, effect, sound) and closes.
+	[Fact]
+	public void J23_FlowerShakerLeansAndBlooms ()
+	{
+		Spidie_Animator sa = Legs (Walker ());
+		Controller ();
+		GameObject f = Make ("Flower", 3, 1);
+		Transform stem = Make ("Stem", 3, 1, f.transform).transform;
+		Sprite bloom = Blank (), bud = Blank ();
+		GameObject fx = Host.Prefab ("Fx");
+		var e = Add<Spk_EventSpeaker> (Make ("Esp"), x => { x.aus = Add<AudioSource> (x.gameObject); x.masterVolume = 1; });
+		var fs = Add<Spidie_FlowerShaker> (f, s => { s.target = stem; s._sanim = sa; s.mainAngle = 20; s.permissibleAngle = 1; s.maxSpeed = 100; s.returnSpeed = 100;
+			s.light = Add<Light> (Make ("Light")); s.fadeWhenTurnOn = true; s.minLightRange = 1; s.maxLightRange = 5; s.lightFadeSec = .2f; s.lightKeepMaxRSec = .1f;
+			s.flare = Add<SpriteRenderer> (Make ("Flare")); s.flower = Add<SpriteRenderer> (Make ("Bloom", 3, 2, f.transform)); s.spr_flower = bloom; s.spr_bud = bud;
+			s.turnOnEffect = s.turnOffEffect = fx; s.pt_target = new[] { true, false, false }; s.pt_position = new Vector3[3]; s.pt_position[0] = new Vector3 (4, 1, 0); s.clip = Clip ("open"); s.clip_break = Clip ("break"); s.seVolume = 1; s.esp = e; });
+		Host.SetAxis ("Horizontal", 1);
+		Host.Run (.4f, .02f);
+		Assert.Equal (4f, f.transform.position.x);
+		Assert.Equal (20f, Z (stem), 3);
+		Host.SetAxis ("Horizontal", 0);
+		Host.Run (.4f, .02f);
+		Assert.InRange (Z (stem), -1f, 1f);
+		fs.TurnOn ();
+		fs.TurnOn ();
+		Assert.True (fs.light.enabled && fs.flare.enabled && fs.flower.sprite == bloom);
+		Assert.Equal (new[] { "Esp: open" }, Host.Heard);
+		Assert.Single (fs.flower.transform.Cast<Transform> ());
+		Host.Run (.1f, .02f);
+		Assert.Equal (3f, fs.light.range, 3);
+		Host.Run (.5f, .02f);
+		Assert.Equal (1f, fs.light.range);
+		fs.TurnOff ();
+		Assert.False (fs.light.enabled || fs.flare.enabled);
+		Assert.Equal (bud, fs.flower.sprite);
+		Assert.Equal ("Esp: break", Host.Heard.Last ());
+		Host.Run (5.1f, .02f);
+		Assert.Empty (fs.flower.transform.Cast<Transform> ());
+	}
+
+	// A flower not flagged for the playthrough destroys itself; without three flags it warns and stays.
+	[Theory, InlineData (false), InlineData (true)]
+	public void J23_FlowerShakerGoneOffItsPlaythroughOrWarnsWithoutFlags (bool flags)
+	{
+		Controller ();
+		GameObject f = Make ("Flower");
+		Add<Spidie_FlowerShaker> (f, s => { s.target = Make ("Stem", 0, 0, f.transform).transform; if (flags) s.pt_target = new[] { false, true, true }; });
+		Host.Frame ();
+		Assert.Equal (!flags, (bool)f);
+		Assert.Equal (!flags, Host.Logged.Contains ("Warning: pt_target is null, check it params (Flower)"));
 	}
 }
