@@ -25,7 +25,7 @@ public class TextToolsTests : SceneTest
 
 	static void Click (float x, float y, int frames = 1)
 	{
-		Host.Click (new Vector2 (x, y));
+		Host.Click (new Vector2 (x, Screen.height - y));
 		for (int i = 0; i < frames; i++) Host.Frame ();
 	}
 

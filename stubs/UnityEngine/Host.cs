@@ -124,7 +124,6 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour mb in Scripts ()) if (Runs (mb) && mb.started) Call (mb, "LateUpdate", null);
 			foreach (MonoBehaviour mb in Scripts ()) if (Runs (mb) && mb.started) Call (mb, "OnGUI", null);
-			GUI.EndFrame ();
 
 			foreach (var d in destroys.Where (d => d.Value <= Time.time + 1e-5f).ToArray ()) {
 				destroys.Remove (d);

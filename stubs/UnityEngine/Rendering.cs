@@ -206,12 +206,10 @@ namespace UnityEngine
 	/// <summary>Immediate-mode buttons: a Host.Click made before the frame hits the button under it.</summary>
 	public static class GUI
 	{
-		static bool used;
-		internal static void EndFrame () { if (used) Host.click = null; used = false; }
+		/// <summary>GUI rectangles count y from the top of the screen, screen points from the bottom.</summary>
 		public static bool Button (Rect position, string text)
 		{
-			if (Host.click is Vector2 p && position.Contains (p)) { used = true; return true; }
-			return false;
+			return Host.click is Vector2 p && position.Contains (new Vector2 (p.x, Screen.height - p.y));
 		}
 		public static void Box (Rect position, string text) { }
 		public static void Label (Rect position, string text) { }
