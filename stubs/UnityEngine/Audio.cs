@@ -6,12 +6,9 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length { get; private set; }
-		public int samples { get; private set; }
-		public int channels { get; private set; }
-		public int frequency { get; private set; }
 		public static AudioClip Create (string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = (float)lengthSamples / frequency };
+			return new AudioClip { name = name, length = (float)lengthSamples / frequency };
 		}
 	}
 
@@ -25,10 +22,7 @@ namespace UnityEngine
 		public float panStereo { get { return _pan; } set { _pan = Mathf.Clamp (value, -1f, 1f); } }
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool playOnAwake { get; set; } = true;
-		public bool mute { get; set; }
 		public bool isPlaying { get { return endTime >= 0 && (loop || Time.time < endTime); } }
-		public float time { get { return isPlaying && clip != null ? Time.time - (endTime - clip.length) : 0f; } }
 		/// <summary>Stand-in only (not Unity): the volumeScale of the last PlayOneShot heard.</summary>
 		public float lastOneShotVolume { get; private set; }
 
@@ -47,7 +41,6 @@ namespace UnityEngine
 		}
 		public void PlayOneShot (AudioClip clip, float volumeScale = 1f) { if (Playable (clip)) lastOneShotVolume = volumeScale; }
 		public void Stop () { endTime = -1f; }
-		public void Pause () { endTime = -1f; }
 		internal override void OnEnabledChanged () { if (!enabled) Stop (); }
 	}
 }

@@ -53,11 +53,9 @@ namespace UnityEngine
 			QualitySettings.level = QualitySettings.names.Length - 1;
 			Screen.SetResolution (1280, 720, false);
 			Physics2D.Reset ();
-			EventSystems.EventSystem.current = null;
 		}
 
 		public static void AddScene (string name, Action build) { scenes[name] = build; }
-		internal static bool HasScene (string name) { return scenes.ContainsKey (name); }
 
 		/// <summary>An asset GameObject: not in any scene, not updated, not found.</summary>
 		public static GameObject Prefab (string name) { return new GameObject (name) { isPrefab = true }; }
@@ -239,19 +237,12 @@ namespace UnityEngine
 		static float _delta;
 		internal static bool inFixedStep;
 		public static float deltaTime { get { return inFixedStep ? fixedDeltaTime : _delta; } }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float unscaledTime { get; private set; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
-		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		internal static void Reset () { _delta = unscaledDeltaTime = time = unscaledTime = 0; timeScale = 1; fixedDeltaTime = 0.02f; frameCount = 0; inFixedStep = false; }
+		internal static void Reset () { _delta = time = 0; timeScale = 1; fixedDeltaTime = 0.02f; inFixedStep = false; }
 		internal static void BeginFrame (float dt)
 		{
-			frameCount++;
-			unscaledDeltaTime = dt;
-			unscaledTime += dt;
 			_delta = dt * timeScale;
 			time += _delta;
 		}
@@ -261,24 +252,18 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static float GetAxis (string axisName) { return Host.axes.TryGetValue (axisName, out float v) ? v : 0f; }
-		public static float GetAxisRaw (string axisName) { return GetAxis (axisName); }
 		public static bool GetKey (KeyCode key) { return Host.held.Contains (key); }
 		public static bool GetKeyDown (KeyCode key) { return Host.down.Contains (key); }
 		public static bool GetButtonDown (string buttonName) { return Host.buttons.Contains (buttonName); }
 		public static bool anyKey { get { return Host.down.Count > 0; } }
-		public static bool anyKeyDown { get { return Host.down.Count > 0; } }
 	}
 
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space, Delete,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow, DownArrow, RightArrow, LeftArrow, Insert, Home, End, PageUp, PageDown,
-		F1, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
-		Keypad0, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-		KeypadPlus, KeypadMinus, Plus, Minus, Equals, RightShift, LeftShift, RightControl, LeftControl,
-		RightAlt, LeftAlt, Mouse0, Mouse1, Mouse2
+		None, Space,
+		A, B, C, T, X,
+		UpArrow, DownArrow, RightArrow, LeftArrow, Home,
+		KeypadPlus, KeypadMinus
 	}
 
 	/// <summary>Logging: every line goes to Host.Logged and the console.</summary>
@@ -291,11 +276,8 @@ namespace UnityEngine
 			Console.WriteLine (line);
 		}
 		public static void Log (object message) { Write ("", message); }
-		public static void Log (object message, Object context) { Write ("", message); }
 		public static void LogWarning (object message) { Write ("Warning: ", message); }
-		public static void LogWarning (object message, Object context) { Write ("Warning: ", message); }
 		public static void LogError (object message) { Write ("Error: ", message); }
-		public static void LogError (object message, Object context) { Write ("Error: ", message); }
 		public static void DrawLine (Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
 		public static void DrawRay (Vector3 start, Vector3 dir, Color color = default(Color), float duration = 0f) { }
 	}

@@ -32,14 +32,12 @@ namespace UnityEngine
 		public static implicit operator bool (Object o) { return !IsNull (o); }
 
 		public static void Destroy (Object obj, float t = 0f) { Host.Destroy (obj, t); }
-		public static void DestroyImmediate (Object obj) { Host.DestroyNow (obj); }
 		public static void DontDestroyOnLoad (Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.dontDestroy = true;
 		}
 
-		public static T Instantiate<T> (T original) where T : Object { return (T)Host.Clone (original, null, null); }
 		public static T Instantiate<T> (T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Host.Clone (original, position, rotation);
@@ -51,8 +49,6 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T> () where T : Object { return Host.Live<T> ().FirstOrDefault (); }
 		public static T[] FindObjectsOfType<T> () where T : Object { return Host.Live<T> ().ToArray (); }
-		public static Object FindObjectOfType (Type type) { return Host.Live<Object> ().FirstOrDefault (type.IsInstanceOfType); }
-		public static Object[] FindObjectsOfType (Type type) { return Host.Live<Object> ().Where (type.IsInstanceOfType).ToArray (); }
 	}
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
@@ -67,7 +63,6 @@ namespace UnityEngine
 		public int layer { get; set; }
 		public Transform transform { get; }
 
-		public GameObject () : this ("New Game Object") { }
 		public GameObject (string name, params Type[] types)
 		{
 			this.name = name;
@@ -82,7 +77,6 @@ namespace UnityEngine
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive (bool value) { active = value; }
-		public bool CompareTag (string t) { return tag == t; }
 		/// <summary>True for an object of a loaded scene (not a prefab asset, not destroyed).</summary>
 		internal bool InScene { get { return !destroyed && !transform.root.gameObject.isPrefab; } }
 
@@ -98,7 +92,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T> () { return components.OfType<T> ().FirstOrDefault (); }
-		public Component GetComponent (Type type) { return components.FirstOrDefault (type.IsInstanceOfType); }
 		public T[] GetComponents<T> () { return components.OfType<T> ().ToArray (); }
 		public T GetComponentInChildren<T> (bool includeInactive = false) { return GetComponentsInChildren<T> (includeInactive).FirstOrDefault (); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false)
@@ -125,7 +118,6 @@ namespace UnityEngine
 		}
 
 		public static GameObject FindWithTag (string tag) { return Host.LiveObjects ().FirstOrDefault (g => g.tag == tag && g.activeInHierarchy); }
-		public static GameObject FindGameObjectWithTag (string tag) { return FindWithTag (tag); }
 		public static GameObject[] FindGameObjectsWithTag (string tag) { return Host.LiveObjects ().Where (g => g.tag == tag && g.activeInHierarchy).ToArray (); }
 		public static GameObject Find (string name) { return Host.LiveObjects ().FirstOrDefault (g => g.name == name && g.activeInHierarchy); }
 	}
@@ -138,13 +130,10 @@ namespace UnityEngine
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag (string t) { return go.tag == t; }
 		public T GetComponent<T> () { return go.GetComponent<T> (); }
-		public Component GetComponent (Type type) { return go.GetComponent (type); }
 		public T[] GetComponents<T> () { return go.GetComponents<T> (); }
 		public T GetComponentInChildren<T> (bool includeInactive = false) { return go.GetComponentInChildren<T> (includeInactive); }
 		public T[] GetComponentsInChildren<T> (bool includeInactive = false) { return go.GetComponentsInChildren<T> (includeInactive); }
-		public void SendMessage (string methodName, SendMessageOptions options) { go.SendMessage (methodName, null, options); }
 		public void SendMessage (string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			go.SendMessage (methodName, value, options);
@@ -168,19 +157,13 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		public void Invoke (string methodName, float time) { Host.invokes.Add (new Host.Pending (this, methodName, Time.time + time)); }
-		public void CancelInvoke () { Host.invokes.RemoveAll (p => p.target == this); }
-		public void CancelInvoke (string methodName) { Host.invokes.RemoveAll (p => p.target == this && p.method == methodName); }
-		public bool IsInvoking (string methodName) { return Host.invokes.Any (p => p.target == this && p.method == methodName); }
-		public static void print (object message) { Debug.Log (message); }
 	}
 
 	[AttributeUsage (AttributeTargets.Field)] public class SerializeField : Attribute { }
 	[AttributeUsage (AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage (AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute (string header) { } }
 	[AttributeUsage (AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute (float min, float max) { } }
-	[AttributeUsage (AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute (string tooltip) { } }
 	[AttributeUsage (AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent (Type type) { } }
 
 	/// <summary>What Unity's serializer does to a new or copied component.</summary>
 	static class Serializer

@@ -9,18 +9,8 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger { get; set; }
-		public Vector2 offset { get; set; }
+		public Vector2 offset { get; }
 		internal virtual Vector2[] Corners () { return new Vector2[0]; }
-		internal virtual Vector2 Half () { return Vector2.zero; }
-		public Bounds bounds {
-			get {
-				Vector2[] c = Corners ();
-				if (c.Length == 0) return new Bounds (transform.position, Vector3.zero);
-				var b = new Bounds (c[0], Vector3.zero);
-				foreach (Vector2 p in c) b.Encapsulate (p);
-				return b;
-			}
-		}
 		internal override void OnEnabledChanged () { }
 	}
 
@@ -28,7 +18,6 @@ namespace UnityEngine
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
-		internal override Vector2 Half () { return size / 2f; }
 		internal override Vector2[] Corners ()
 		{
 			Vector2 h = size / 2f;
@@ -43,15 +32,10 @@ namespace UnityEngine
 		public Vector2 point { get; set; }
 		public Vector2 normal { get; set; }
 		public float distance { get; set; }
-		public float fraction { get; set; }
 		public Collider2D collider { get; set; }
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody2D> () : null; } }
 		public static implicit operator bool (RaycastHit2D hit) { return hit.collider != null; }
 	}
-
-	public enum ForceMode2D { Force, Impulse }
-	public enum RigidbodyType2D { Dynamic, Kinematic, Static }
 
 	/// <summary>A body moved by MovePosition/MoveRotation at the fixed step; velocity is what it moved.</summary>
 	public class Rigidbody2D : Component
@@ -59,42 +43,34 @@ namespace UnityEngine
 		internal Vector2? nextPosition;
 		internal float? nextRotation;
 		public Vector2 velocity { get; set; }
-		public float angularVelocity { get; set; }
 		public bool isKinematic { get; set; }
-		public float gravityScale { get; set; } = 1f;
-		public float mass { get; set; } = 1f;
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3 (value.x, value.y, transform.position.z); } }
-		public float rotation { get { return transform.eulerAngles.z; } set { transform.eulerAngles = new Vector3 (0, 0, value); } }
+		public float rotation { set { transform.eulerAngles = new Vector3 (0, 0, value); } }
 		public void MovePosition (Vector2 position) { nextPosition = position; }
 		public void MoveRotation (float angle) { nextRotation = angle; }
-		public void AddForce (Vector2 force, ForceMode2D mode = ForceMode2D.Force) { velocity += force / mass * (mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1f); }
 	}
 
 	/// <summary>A joint's motor settings.</summary>
 	public struct JointMotor2D
 	{
 		public float motorSpeed { get; set; }
-		public float maxMotorTorque { get; set; }
 	}
 
 	/// <summary>A hinge joint: holds its values only.</summary>
 	public class HingeJoint2D : Behaviour
 	{
 		public JointMotor2D motor { get; set; }
-		public bool useMotor { get; set; }
-		public Rigidbody2D connectedBody { get; set; }
 	}
 
 	/// <summary>Raycasts against box colliders, body moves and trigger messages at each fixed step.</summary>
 	public static class Physics2D
 	{
-		public const int DefaultRaycastLayers = ~4;
 		static readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)> ();
 		internal static void Reset () { touching.Clear (); }
 
 		static IEnumerable<BoxCollider2D> Boxes () { return Host.Live<BoxCollider2D> ().Where (c => c.enabled && c.gameObject.activeInHierarchy); }
 
-		public static RaycastHit2D Raycast (Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+		public static RaycastHit2D Raycast (Vector2 origin, Vector2 direction, float distance, int layerMask)
 		{
 			var best = new RaycastHit2D ();
 			Vector2 dir = direction.normalized;
@@ -113,7 +89,7 @@ namespace UnityEngine
 					if (best && t >= best.distance) continue;
 					Vector2 n = new Vector2 (e.y, -e.x).normalized;
 					if (Vector2.Dot (n, (a + b) / 2f - (Vector2)Center (c)) < 0) n = -n;
-					best = new RaycastHit2D { point = origin + dir * t, normal = n, distance = t, fraction = float.IsInfinity (distance) ? 0 : t / distance, collider = box };
+					best = new RaycastHit2D { point = origin + dir * t, normal = n, distance = t, collider = box };
 				}
 			}
 			return best;

@@ -21,26 +21,23 @@ namespace UnityEngine
 	/// <summary>A region of a texture shown by a SpriteRenderer; its size is in world units.</summary>
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
 		public float pixelsPerUnit { get; private set; }
 		public Vector2 size { get { return new Vector2 (rect.width / pixelsPerUnit, rect.height / pixelsPerUnit); } }
 		public static Sprite Create (Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
-			return new Sprite { texture = texture, rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+			return new Sprite { rect = rect, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
 		}
 	}
 
 	/// <summary>A material asset.</summary>
 	public class Material : Object
 	{
-		public Color color { get; set; } = Color.white;
 	}
 
 	/// <summary>A font asset.</summary>
 	public class Font : Object
 	{
-		public Material material { get; set; }
 	}
 
 	/// <summary>Draws something: sorting and an on/off switch.</summary>
@@ -48,10 +45,8 @@ namespace UnityEngine
 	{
 		public bool enabled { get; set; } = true;
 		public string sortingLayerName { get; set; } = "Default";
-		public int sortingLayerID { get; set; }
 		public int sortingOrder { get; set; }
 		public Material material { get; set; }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public bool useLightProbes { get; set; }
 		public Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; }
 		public virtual Bounds bounds { get { return new Bounds (transform.position, Vector3.zero); } }
@@ -62,8 +57,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite { get; set; }
 		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
 		public override Bounds bounds {
 			get {
 				Vector2 s = sprite != null ? sprite.size : Vector2.zero;
@@ -90,9 +83,9 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum TextAlignment { Left, Center, Right }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum TextAnchor { UpperLeft }
+	public enum TextAlignment { Left }
+	public enum FontStyle { Normal }
 
 	/// <summary>3D text in the world.</summary>
 	public class TextMesh : Component
@@ -111,16 +104,12 @@ namespace UnityEngine
 		public Color color { get; set; } = Color.white;
 	}
 
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
 	/// <summary>An orthographic camera: screen points by projection onto Screen.</summary>
 	public class Camera : Behaviour
 	{
 		public static Camera main { get { return GameObject.FindWithTag ("MainCamera")?.GetComponent<Camera> (); } }
 		public float orthographicSize { get; set; } = 5f;
-		public bool orthographic { get; set; } = true;
 		public Color backgroundColor { get; set; } = new Color (0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public Vector3 WorldToScreenPoint (Vector3 p)
 		{
@@ -128,29 +117,19 @@ namespace UnityEngine
 			float h = orthographicSize * 2f;
 			return new Vector3 ((local.x / (h * aspect) + 0.5f) * Screen.width, (local.y / h + 0.5f) * Screen.height, local.z);
 		}
-		public Vector3 ScreenToWorldPoint (Vector3 p)
-		{
-			float h = orthographicSize * 2f;
-			return transform.TransformPoint (new Vector3 ((p.x / Screen.width - 0.5f) * h * aspect, (p.y / Screen.height - 0.5f) * h, p.z));
-		}
 	}
-
-	public enum LightType { Spot, Directional, Point, Area }
 
 	/// <summary>A light: intensity and range.</summary>
 	public class Light : Behaviour
 	{
 		public float intensity { get; set; } = 1f;
 		public float range { get; set; } = 10f;
-		public Color color { get; set; } = Color.white;
-		public LightType type { get; set; } = LightType.Point;
 	}
 
 	/// <summary>A lens flare: brightness.</summary>
 	public class LensFlare : Behaviour
 	{
 		public float brightness { get; set; } = 1f;
-		public Color color { get; set; } = Color.white;
 	}
 
 	/// <summary>An animator: parameters and the current state, moved by the host with Play.</summary>
@@ -158,7 +137,6 @@ namespace UnityEngine
 	{
 		internal readonly Dictionary<string, object> parameters = new Dictionary<string, object> ();
 		internal string state = "";
-		public float speed { get; set; } = 1f;
 		public void SetTrigger (string name) { parameters[name] = true; }
 		public void ResetTrigger (string name) { parameters[name] = false; }
 		public bool GetTrigger (string name) { return parameters.TryGetValue (name, out object v) && v is bool b && b; }
@@ -166,8 +144,6 @@ namespace UnityEngine
 		public bool GetBool (string name) { return GetTrigger (name); }
 		public void SetFloat (string name, float value) { parameters[name] = value; }
 		public float GetFloat (string name) { return parameters.TryGetValue (name, out object v) && v is float f ? f : 0f; }
-		public void SetInteger (string name, int value) { parameters[name] = value; }
-		public int GetInteger (string name) { return parameters.TryGetValue (name, out object v) && v is int i ? i : 0; }
 		public void Play (string stateName, int layer = -1, float normalizedTime = 0f) { state = stateName; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo (int layerIndex) { return new AnimatorStateInfo (state); }
 	}
@@ -190,14 +166,10 @@ namespace UnityEngine
 		public float startSize { get; set; } = 1f;
 		public Color startColor { get; set; } = Color.white;
 		public float startLifetime { get; set; } = 5f;
-		public float startSpeed { get; set; } = 5f;
 		public bool isPlaying { get { return playing; } }
-		public bool isStopped { get { return !playing; } }
 		public void Play (bool withChildren = true) { playing = true; }
 		public void Stop (bool withChildren = true) { if (playing) stopTime = Time.time; playing = false; }
-		public void Clear (bool withChildren = true) { stopTime = -1f; }
 		public bool IsAlive (bool withChildren = true) { return playing || (stopTime >= 0 && Time.time < stopTime + startLifetime); }
-		public void Emit (int count) { }
 	}
 
 	/// <summary>The renderer of a particle system.</summary>
@@ -214,17 +186,15 @@ namespace UnityEngine
 			return false;
 		}
 		public static void Box (Rect position, string text) { }
-		public static void Label (Rect position, string text) { }
 	}
 
 	/// <summary>Old screen text.</summary>
 	public class GUIText : Behaviour
 	{
-		public string text { get; set; } = "";
 	}
 }
 
 namespace UnityEngine.Rendering
 {
-	public enum ReflectionProbeUsage { Off, BlendProbes, BlendProbesAndSkybox, Simple }
+	public enum ReflectionProbeUsage { Off }
 }

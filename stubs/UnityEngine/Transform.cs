@@ -35,7 +35,6 @@ namespace UnityEngine
 		static float Div (float a, float b) { return b == 0 ? 0 : a / b; }
 
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild (int i) { return children[i]; }
 		public IEnumerator GetEnumerator () { return children.ToArray ().GetEnumerator (); }
 
@@ -54,7 +53,6 @@ namespace UnityEngine
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler (value); } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 
 		public Vector3 TransformPoint (Vector3 p)
 		{
@@ -67,9 +65,6 @@ namespace UnityEngine
 			Vector3 v = Quaternion.Inverse (localRotation) * (p - localPosition);
 			return new Vector3 (Div (v.x, localScale.x), Div (v.y, localScale.y), Div (v.z, localScale.z));
 		}
-		public Vector3 TransformDirection (Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection (Vector3 d) { return Quaternion.Inverse (rotation) * d; }
-		public void Translate (Vector3 d) { position += rotation * d; }
-		public void Rotate (Vector3 euler) { localRotation = localRotation * Quaternion.Euler (euler); }
 	}
 }

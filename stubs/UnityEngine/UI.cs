@@ -11,22 +11,17 @@ namespace UnityEngine.UI
 	/// <summary>A UI image.</summary>
 	public class Image : Graphic
 	{
-		public Sprite sprite { get; set; }
-		public float fillAmount { get; set; } = 1f;
 	}
 
 	/// <summary>A UI text.</summary>
 	public class Text : Graphic
 	{
-		public string text { get; set; } = "";
 		public int fontSize { get; set; } = 14;
-		public Font font { get; set; }
 	}
 
 	/// <summary>A UI button.</summary>
 	public class Button : Behaviour
 	{
-		public bool interactable { get; set; } = true;
 	}
 }
 
@@ -35,7 +30,6 @@ namespace UnityEngine.EventSystems
 	/// <summary>Which UI element is selected.</summary>
 	public class EventSystem : Behaviour
 	{
-		public static EventSystem current { get; set; }
 		public GameObject currentSelectedGameObject { get; private set; }
 		public void SetSelectedGameObject (GameObject selected) { currentSelectedGameObject = selected; }
 	}
