@@ -389,7 +389,7 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>A 2D rectangle (x, y, width, height) with its edges, centre and containment test.</summary>
+	/// <summary>A 2D rectangle (x, y, width, height) with its edges and containment test.</summary>
 	public struct Rect {
 		public float x;
 		public float y;
@@ -406,7 +406,7 @@ namespace UnityEngine {
 		public bool Contains(Vector2 point) { return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax; }
 	}
 
-	/// <summary>An axis-aligned box (center, extents) with min/max, Contains and Encapsulate.</summary>
+	/// <summary>An axis-aligned box (center, size) with its max corner.</summary>
 	public struct Bounds {
 		Vector3 m_Center;
 		Vector3 m_Extents;
@@ -425,7 +425,7 @@ namespace UnityEngine {
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 	}
 
-	/// <summary>Unity's static random source: Range (float inclusive, int max exclusive), value, unit shapes; InitState reseeds.</summary>
+	/// <summary>Unity's static random source: Range (float inclusive, int max exclusive) and value; InitState reseeds.</summary>
 	public static class Random {
 		static int s_Seed = Environment.TickCount;
 		static System.Random s_Rng = new System.Random(s_Seed);

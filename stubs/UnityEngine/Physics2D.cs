@@ -9,7 +9,7 @@ namespace UnityEngine
 	public class Collider2D : Behaviour
 	{
 		public bool isTrigger { get; set; }
-		public Vector2 offset { get; }
+		public Vector2 offset { get; set; }
 		internal virtual Vector2[] Corners () { return new Vector2[0]; }
 		internal override void OnEnabledChanged () { }
 	}
@@ -45,7 +45,7 @@ namespace UnityEngine
 		public Vector2 velocity { get; set; }
 		public bool isKinematic { get; set; }
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3 (value.x, value.y, transform.position.z); } }
-		public float rotation { set { transform.eulerAngles = new Vector3 (0, 0, value); } }
+		public float rotation { get { return transform.eulerAngles.z; } set { transform.eulerAngles = new Vector3 (0, 0, value); } }
 		public void MovePosition (Vector2 position) { nextPosition = position; }
 		public void MoveRotation (float angle) { nextRotation = angle; }
 	}
