@@ -22,7 +22,8 @@ public class Spidie_Speaker : MonoBehaviour
         {
             for (i = 0; i < spiHands.Length; i++)
             {
-                if (spiHands[i].entered && !fl_landings[i]) spiHandSpeakers[i].PlayOneShot (landingClips[Random.Range (0, landingClips.Length)]);
+                if (spiHands[i].entered && !fl_landings[i])
+                    spiHandSpeakers[i].PlayOneShot (landingClips[Random.Range (0, landingClips.Length)]);
                 fl_landings[i] = spiHands[i].entered;
             }
         }
