@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -19,7 +18,6 @@ public class CharacterTests : SceneTest
 		var g = Make ("GC"); g.tag = "GameController";
 		var gc = Add<GameController> (g, c => { c.levelName = "Level"; c.spl_toSplSec = 99; c.fd_sprite = Add<Image> (Make ("Fade"), i => i.color = Color.clear); });
 		if (pt > 0) {
-			Application.persistentDataPath = Path.Combine (Path.GetTempPath (), "i6save", Guid.NewGuid ().ToString ());
 			ES2.Save (pt, "GameData.sav?tag=pt");
 			Add<DataController> (Make ("DC"), d => d.gmc = gc);
 		}

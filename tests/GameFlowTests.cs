@@ -11,11 +11,6 @@ using Object = UnityEngine.Object;
 
 public class GameFlowTests : SceneTest
 {
-	static string Dir ()
-	{
-		return Application.persistentDataPath = Path.Combine (Path.GetTempPath (), "gameflow" + Guid.NewGuid ().ToString ("N"));
-	}
-
 	static GameController Gc ()
 	{
 		Add<Camera> (Make ("Cam")).tag = "MainCamera";
@@ -30,7 +25,6 @@ public class GameFlowTests : SceneTest
 	/// <summary>Loads the loadscreen (splash played, a DataController with the saved count pt, none when pt &lt; 0), then the level.</summary>
 	static GameController Play (int pt, Action level, Action load = null, Action frame = null)
 	{
-		Dir ();
 		if (pt >= 0) ES2.Save (pt, "GameData.sav?tag=pt");
 		GameController gc = null;
 		Host.AddScene ("Load", () => {
@@ -166,7 +160,7 @@ public class GameFlowTests : SceneTest
 	[InlineData ("pt=x", 0, "Warning: DataController cannot read a GameData.sav file.(Unknown exception)")]
 	public void DataControllerLoadsOrCreatesTheCountAndShowsTheSavingIcon (string file, int pt, string line)
 	{
-		string dir = Dir ();
+		string dir = Application.persistentDataPath;
 		if (file != null) Directory.CreateDirectory (dir);
 		if (file != null && file != "") File.WriteAllText (Path.Combine (dir, "GameData.sav"), file);
 		GameController gc = Gc ();

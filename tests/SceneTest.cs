@@ -1,18 +1,28 @@
 using System;
+using System.IO;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior (DisableTestParallelization = true)]
 
 /// <summary>
-/// Base of the tests: each test starts from an empty world (Host.Reset, a fixed random seed) and
-/// builds the smallest scene its job needs with these helpers.
+/// Base of the tests: each test starts from an empty world (Host.Reset, a fixed random seed, its own
+/// data and save folders, removed after it) and builds the smallest scene its job needs with these helpers.
 /// </summary>
-public abstract class SceneTest
+public abstract class SceneTest : IDisposable
 {
+	readonly string temp = Path.Combine (Path.GetTempPath (), "scenetest" + Guid.NewGuid ().ToString ("N"));
+
 	protected SceneTest ()
 	{
 		Host.Reset ();
 		UnityEngine.Random.InitState (1);
+		Application.dataPath = Path.Combine (temp, "Data");
+		Application.persistentDataPath = Path.Combine (temp, "save");
+	}
+
+	public void Dispose ()
+	{
+		if (Directory.Exists (temp)) Directory.Delete (temp, true);
 	}
 
 	/// <summary>A new object at (x, y), under parent when given.</summary>

@@ -38,10 +38,10 @@ public class TextToolsTests : SceneTest
 
 	static string DataDir (string text)
 	{
-		string dir = Path.Combine (Path.GetTempPath (), "tt" + Guid.NewGuid ().ToString ("N"));
+		string dir = Application.dataPath;
 		Directory.CreateDirectory (Path.Combine (dir, "Lang"));
 		if (text != null) File.WriteAllText (Path.Combine (dir, "Lang", "en.txt"), text, System.Text.Encoding.UTF8);
-		return Application.dataPath = dir;
+		return dir;
 	}
 
 	/// <summary>J40: the file replaces captions (line break, scale, font, invariables), then codes split into icons right to left.</summary>
