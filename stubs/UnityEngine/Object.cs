@@ -170,7 +170,7 @@ namespace UnityEngine
 	{
 		static bool IsSerialized (FieldInfo f)
 		{
-			return !f.IsStatic && !f.IsLiteral && !f.IsInitOnly && !f.IsNotSerialized
+			return !f.IsStatic && !f.IsLiteral && !f.IsInitOnly && !f.IsDefined (typeof(NonSerializedAttribute), false)
 				&& (f.IsPublic || f.IsDefined (typeof(SerializeField), true));
 		}
 		static bool IsSerializableClass (Type t)
