@@ -106,7 +106,7 @@ public class BallLightning : MonoBehaviour
 		{
 			// Bursts once the wind source, first seen to its right, is at or behind its x
 			// position.
-			if(receiveWind && _wnTra != null && windReady)
+			if(receiveWind && _wnTra != null && windReady && !winding)
 			{
 				if(_tra.position.x >= _wnTra.position.x)
 				{

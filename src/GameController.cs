@@ -165,14 +165,13 @@ public class GameController : MonoBehaviour {
 					LoadLevel(true);
 				}
 			} else if(sv_loaded && spl_toSplTimer >= spl_toSplSec && !spl_played && !spl_playing) {
-				// With no SplashScreen, spl_playing still turns true, so this branch will not run
-				// again.
 				if(spl == null) {
 					if(FindObjectOfType<SplashScreen>()) {
 						spl = FindObjectOfType<SplashScreen>();
 						spl.TurnOn();
 					} else {
 						Debug.LogWarning("There's no SplashScreen in this scene, the game skips all splash screens.");
+						spl_played = true;
 					}
 				} else {
 					spl.TurnOn();

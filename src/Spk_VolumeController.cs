@@ -27,14 +27,14 @@ public class Spk_VolumeController : MonoBehaviour
 		if (targetSpeaker == null)
 		{
 				Debug.LogError("Spk_VolumeController needs a target AudioSource component. ("+name+")");
-				// Disabling does not stop Start here, so a null reference still throws on the
-				// lines below.
 				GetComponent<Spk_VolumeController>().enabled = false;
+				return;
 		}
 		if (targetObject == null)
 		{
 				Debug.LogError("Spk_VolumeController needs a target object. ("+name+")");
 				GetComponent<Spk_VolumeController>().enabled = false;
+				return;
 		}
 		
 		_aus = targetSpeaker.GetComponents<AudioSource>();

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Bends a tree's trunk (or this plant) away from a gust that passes it from right to left, by an
-/// angle that grows with the gust's power, holds it while the gust lasts, then returns to rest.
+/// angle that grows with the gust's power, holds it while the gust lasts, then returns to rest; a
+/// tree asks the FallenLeafEmitter for leaves at its trunk.
 /// </summary>
 public class Wind_Shakable : MonoBehaviour
 {
@@ -10,6 +11,7 @@ public class Wind_Shakable : MonoBehaviour
 	public bool shakeEnabled = true;
 	public float anglePerPower; // bend in degrees per unit of the gust's power
 	public float bendSpeed; // degrees per second
+	public int sortingLayerId; // a tree's leaves on the FallenLeafEmitter: 0 at the back, 1 in front
 
 	private Transform _tra;
 	private Transform _wnTra;
@@ -52,6 +54,9 @@ public class Wind_Shakable : MonoBehaviour
 				if (aus != null && aus.clip != null) {
 					aus.enabled = true;
 					aus.Play ();
+				}
+				if (trunk != null && FindObjectOfType<FallenLeafEmitter> ()) {
+					FindObjectOfType<FallenLeafEmitter> ().EmitLeaves (trunk, sortingLayerId);
 				}
 			}
 		}

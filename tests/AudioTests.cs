@@ -383,7 +383,7 @@ public class AudioTests : SceneTest
 	public void TrackPlayerPlaysAndFadesOut ()
 	{
 		GameObject go = Make ("Tp");
-		var src = Add<AudioSource> (go);
+		var src = Add<AudioSource> (go, a => a.playOnAwake = false);
 		var tp = Add<TrackPlayer> (go, p => { p._aus = src; p.masterVolume = 1; p.fadeSpeed = 2; });
 		tp.PlayTrack (Clip ("t", 60), .8f);
 		Host.Frame ();
@@ -401,14 +401,14 @@ public class AudioTests : SceneTest
 		Assert.Equal (new[] { "Tp: t", "Tp: u" }, Host.Heard);
 	}
 
-	/// J38: sources follow the distance inside maxDistance, fade and turn off outside, come back on inside.
+	/// J38: sources follow the distance inside maxDistance, fade and turn off outside, come back on inside and are heard again.
 	[Theory]
 	[InlineData (false, 1f, .9f)]
 	[InlineData (true, .6f, .1f)]
 	public void VolumeControllerByDistance (bool fade, float inside, float back)
 	{
 		GameObject spk = Make ("Spk");
-		Add<AudioSource> (spk); Add<AudioSource> (spk);
+		Add<AudioSource> (spk, a => a.clip = Clip ("x", 60)); Add<AudioSource> (spk, a => a.clip = Clip ("x", 60));
 		Transform t = Make ("T", 5).transform;
 		Add<Spk_VolumeController> (Make ("Vc"), v => {
 			v.targetSpeaker = spk.GetComponent<AudioSource> (); v.targetObject = t; v.maxDistance = 10;
@@ -422,20 +422,20 @@ public class AudioTests : SceneTest
 		Assert.All (all, s => Assert.False (s.enabled || s.volume > 0));
 		t.position = new Vector3 (5, 0, 0);
 		Host.Frame ();
-		Assert.All (all, s => Assert.True (s.enabled));
+		Assert.All (all, s => Assert.True (s.enabled && s.isPlaying));
+		Assert.Equal (4, Host.Heard.Count);
 		Assert.All (all, s => Assert.Equal (back, s.volume, 4));
 		Host.Run (.5f);
 		Assert.All (all, s => Assert.Equal (fade ? .6f : .9f, s.volume, 4));
 	}
 
-	/// J38 Mistake: no target speaker logs an error (Start then fails on the null, as its comment says).
+	/// J38 Mistake: no target speaker logs an error, disables the controller and Start stops there.
 	[Fact]
 	public void VolumeControllerWithoutSpeakerLogs ()
 	{
 		var vc = Add<Spk_VolumeController> (Make ("Vc"), v => v.targetObject = Make ("T").transform);
 		Host.Frame ();
-		Assert.Contains (Host.Logged, l => l.Contains ("needs a target AudioSource"));
-		Assert.Contains ("Error: NullReferenceException: Object reference not set to an instance of an object.", Host.Logged);
+		Assert.Equal (new[] { "Error: Spk_VolumeController needs a target AudioSource component. (Vc)" }, Host.Logged);
 		Assert.False (vc.enabled);
 	}
 

@@ -78,16 +78,17 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (gc.spl_finishPos, cam.position);
 	}
 
-	// J10, J13 mistakes: no SplashScreen and no DataController warn, and the game goes on.
+	// J10, J13 mistakes: no SplashScreen and no DataController warn, and the game goes on to load the level.
 	[Fact]
 	public void NoSplashScreenOrDataControllerWarnsAndGoesOn ()
 	{
-		GameController gc = Gc ();
-		Host.Run (1);
+		Host.AddScene ("Load", () => Gc ());
+		Host.AddScene ("Level", () => Add<Camera> (Make ("LevelCam")).tag = "MainCamera");
+		Application.LoadLevel ("Load");
+		Host.Run (6);
 		Assert.Contains ("Warning: There's no DataController in this scene, the game will be starting without saving.", Host.Logged);
 		Assert.Contains ("Warning: There's no SplashScreen in this scene, the game skips all splash screens.", Host.Logged);
-		Assert.True (gc.sv_loaded);
-		Assert.False (gc.spl_played);
+		Assert.Equal ("Level", Application.loadedLevelName);
 	}
 
 	// J11: progress held at 0.9 through the wait and fade, icons per playthrough, atmo fades, then the level is set up.
@@ -239,7 +240,7 @@ public class GameFlowTests : SceneTest
 
 	static PauseMenu Pause (string key)
 	{
-		Gc ();
+		Gc ().spl_toSplSec = 99;
 		return Add<PauseMenu> (Make ("Pause"), p => {
 			p.actKey = key; p.eSystem = Add<EventSystem> (Make ("ES")); p.btn_cont = Add<Button> (Make ("Cont")); p.btn_quit = Add<Button> (Make ("Quit"));
 			p.txts = new[] { Add<Text> (Make ("T")) }; p.imgs = new[] { Add<Image> (Make ("I")) }; p.qt_fadeTimeSec = .5f;

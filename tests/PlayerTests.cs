@@ -62,7 +62,7 @@ public class PlayerTests : SceneTest
 		});
 	}
 
-	static void Controller () { Add<GameController> (Make ("GC"), c => { c.cam = Add<Camera> (Make ("Cam")); c.levelName = "Level"; }); }
+	static void Controller () { Add<GameController> (Make ("GC"), c => { c.cam = Add<Camera> (Make ("Cam")); c.levelName = "Level"; c.spl_toSplSec = 99; }); }
 
 	static float Step (Spidie_Mover m) { float x = m.transform.position.x; Host.Frame (.02f); return m.transform.position.x - x; }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -26,7 +27,7 @@ public class WindCameraEventTests : SceneTest
 		GameObject go = Make ("Ball");
 		Add<Light> (go);
 		Add<ParticleSystem> (go, p => p.startLifetime = 0.1f);
-		var aus = Add<AudioSource> (go, a => a.enabled = false);
+		var aus = Add<AudioSource> (go, a => { a.enabled = false; a.clip = Clip ("hum"); a.loop = true; });
 		return Add<BallLightning> (go, b => {
 			b._aus = aus; b.wakeOnStart = true; b.lifeTime = 2; b.id_horizMinSpeed = 1; b.id_horizMaxSpeed = 2; b.id_horizMinDist = 1; b.id_horizMaxDist = 3; b.id_horizMaxRang = 4;
 			b.id_vertiSpeed = 0.5f; b.id_vertiMinDist = 0.2f; b.id_vertiMaxDist = 0.5f; b.dst_lgtMaxInts = 4; b.dst_lgtRang = 12; b.dst_lgtInSpeed = 10; b.dst_lgtOutSpeed = 10;
@@ -57,7 +58,7 @@ public class WindCameraEventTests : SceneTest
 		return bc;
 	}
 
-	/// <summary>J06: gusts run from the controller to endPosition with random values, repeat after the interval; trees and grass bend and return, a disabled one stays still.</summary>
+	/// <summary>J06: gusts run from the controller to endPosition with random values, repeat after the interval; trees and grass bend and return, a disabled one stays still; the bending tree alone gets leaves at its trunk.</summary>
 	[Fact]
 	public void J06_GustsRepeatAndBendShakables ()
 	{
@@ -67,6 +68,8 @@ public class WindCameraEventTests : SceneTest
 		trunk.parent = tree.transform;
 		var grass = Shaker ("Grass", -2);
 		var still = Shaker ("Still", 2, s => s.shakeEnabled = false);
+		var leaves = new[] { Make ("Leaf0", -9), Make ("Leaf1", -9) }.Select (l => { Add<ParticleSystemRenderer> (l); return Add<ParticleSystem> (l); }).ToArray ();
+		Add<FallenLeafEmitter> (Make ("Leaves"), e => { e.leaves = leaves.Select (p => p.transform).ToArray (); e.lifeTime = 5; e.sortingLayers = new[] { "Back" }; e.materials = new Material[2]; e.sizes = new[] { 2f }; e.colors = new Color[2]; });
 		Host.Frame ();
 		Assert.Equal (10f, wb.transform.position.x);
 		Assert.InRange (wb.curPower, 2f, 3f);
@@ -80,6 +83,8 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (wb.curPower * 10, Z (grass.transform), 2);
 		Assert.Equal (0f, Z (tree.transform));
 		Assert.Equal (0f, Z (still.transform));
+		Assert.True (leaves[0].isPlaying && !leaves[1].isPlaying);
+		Assert.Equal (trunk.position, leaves[0].transform.position);
 		float arrived = 0, again = 0;
 		while (again == 0 && Time.time < 5) {
 			float x = wb.transform.position.x;
@@ -111,7 +116,7 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (new[] { 30f, 2f }, new[] { ps.startRotation, ps.gravityModifier });
 	}
 
-	/// <summary>J08: the ball wanders in range, sets volume and pan by the player's distance, then bursts at lifeTime and is destroyed.</summary>
+	/// <summary>J08: the ball wanders in range, sets volume and pan by the player's distance, hums again when the player comes back, then bursts at lifeTime and is destroyed.</summary>
 	[Fact]
 	public void J08_BallLightningWandersSoundsAndBursts ()
 	{
@@ -124,6 +129,12 @@ public class WindCameraEventTests : SceneTest
 		Assert.True (bl._aus.enabled);
 		Assert.Equal (0.2f + 0.8f * (1 - d / 10), bl._aus.volume, 3);
 		Assert.Equal (-d / 10, bl._aus.panStereo, 3);
+		player.position = new Vector3 (30, 0, 0);
+		Host.Run (.3f);
+		Assert.False (bl._aus.enabled);
+		player.position = new Vector3 (3, 0, 0);
+		Host.Frame ();
+		Assert.Equal (new[] { "Ball: hum", "Ball: hum" }, Host.Heard);
 		float peak = 0;
 		while (bl && Time.time < 5) {
 			Assert.InRange (bl.transform.position.x, -2.001f, 2.001f);
@@ -136,17 +147,19 @@ public class WindCameraEventTests : SceneTest
 		Assert.False (ps.isPlaying);
 	}
 
-	/// <summary>J08: a gust passing the ball blows it left at power times speed, and it bursts.</summary>
+	/// <summary>J08: a gust passing the ball blows it left at power times speed times offset, and it bursts once and is destroyed before the next gust.</summary>
 	[Fact]
 	public void J08_BallLightningBlownByWind ()
 	{
-		Wind (c => c.baseWindPower = 3);
-		var bl = Ball (b => { b.receiveWind = true; b.lifeTime = 100; b.wn_powerOffset = 1; b.id_horizMaxSpeed = 1; b.dst_lgtInSpeed = 1; });
+		Wind (c => { c.baseWindPower = 3; c.intervalTimeSec = 100; });
+		var bl = Ball (b => { b.receiveWind = true; b.lifeTime = 100; b.wn_powerOffset = .5f; b.id_horizMaxSpeed = 1; b.dst_lgtInSpeed = 1; });
 		Host.Run (1);
 		float x = bl.transform.position.x;
 		Host.Run (0.5f);
-		Assert.Equal (x - 1.5f, bl.transform.position.x, 2);
+		Assert.Equal (x - .75f, bl.transform.position.x, 2);
 		Assert.True (bl.GetComponent<Light> ().intensity > 1);
+		Host.Run (3);
+		Assert.False (bl);
 	}
 
 	/// <summary>J08 Mistake: with no Spidie_Mover the audio is dropped and never touched.</summary>

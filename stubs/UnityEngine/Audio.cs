@@ -22,6 +22,7 @@ namespace UnityEngine
 		public float panStereo { get { return _pan; } set { _pan = Mathf.Clamp (value, -1f, 1f); } }
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
+		public bool playOnAwake { get; set; } = true;
 		public bool isPlaying { get { return endTime >= 0 && (loop || Time.time < endTime); } }
 		/// <summary>Stand-in only (not Unity): the volumeScale of the last PlayOneShot heard.</summary>
 		public float lastOneShotVolume { get; private set; }
@@ -41,6 +42,9 @@ namespace UnityEngine
 		}
 		public void PlayOneShot (AudioClip clip, float volumeScale = 1f) { if (Playable (clip)) lastOneShotVolume = volumeScale; }
 		public void Stop () { endTime = -1f; }
-		internal override void OnEnabledChanged () { if (!enabled) Stop (); }
+		internal bool woken;
+		/// <summary>Play On Awake: when the object first runs in a scene, is instantiated, or the source is enabled again.</summary>
+		internal void Wake () { woken = true; if (playOnAwake && clip != null && isActiveAndEnabled) Play (); }
+		internal override void OnEnabledChanged () { if (!enabled) Stop (); else if (woken) Wake (); }
 	}
 }

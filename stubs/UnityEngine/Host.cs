@@ -99,6 +99,7 @@ namespace UnityEngine
 			if (pendingScene != null) LoadScene ();
 
 			Time.BeginFrame (deltaTime);
+			foreach (AudioSource a in Live<AudioSource> ()) if (!a.woken) a.Wake ();
 			foreach (MonoBehaviour mb in Scripts ())
 				if (Runs (mb) && !mb.started) {
 					if (!mb.awoken) Awake (mb);
@@ -206,6 +207,7 @@ namespace UnityEngine
 					Serializer.Copy (c, pair.Value, o => map.TryGetValue ((Object)o, out Object m) ? m : o);
 			foreach (Component c in copy.GetComponentsInChildren<Component> (true))
 				if (c.gameObject.activeInHierarchy) Awake (c);
+			foreach (AudioSource a in copy.GetComponentsInChildren<AudioSource> ()) a.Wake ();
 			return map[original];
 		}
 		static GameObject CopyTree (GameObject src, Transform parent, Dictionary<Object, Object> map)
