@@ -246,9 +246,8 @@ public class BallLightning : MonoBehaviour
 					}
 					if(_aus.volume < aus_minVolume)
 					{
-						// Below the minimum, volume rises by a fixed step each frame, not scaled
-						// by frame time.
-						aus_curTarVol = Mathf.MoveTowards(_aus.volume, aus_minVolume, aus_fadeSpeed);
+						// Below the minimum, volume rises by aus_fadeSpeed a second.
+						aus_curTarVol = Mathf.MoveTowards(_aus.volume, aus_minVolume, aus_fadeSpeed * Time.deltaTime);
 					} else {
 						aus_curTarVol = Mathf.Lerp(aus_minVolume, aus_maxVolume, Mathf.InverseLerp(aus_maxDist, 0f, aus_curDist));
 					}
@@ -262,7 +261,7 @@ public class BallLightning : MonoBehaviour
 				} else if(!isDestroying) {
 					if(aus_enabled)
 					{
-						aus_curTarVol = Mathf.MoveTowards(_aus.volume, 0f, aus_fadeSpeed);
+						aus_curTarVol = Mathf.MoveTowards(_aus.volume, 0f, aus_fadeSpeed * Time.deltaTime);
 						if(aus_curTarVol > 0f)
 						{
 							_aus.volume = aus_curTarVol;

@@ -190,9 +190,9 @@ public class CameraController : MonoBehaviour
 			{
 				tarPos.z = oriZ;
 				v3 = trans.position;
-				// Smooth time is scaled by frame time, so the follow lag changes with frame rate.
-				v3.x = Mathf.SmoothDamp(v3.x, tarPos.x, ref curCamVel.x, camCloseToTargetSpeed * Time.deltaTime);
-				v3.y = Mathf.SmoothDamp(v3.y, tarPos.y, ref curCamVel.y, camCloseToTargetSpeedY * Time.deltaTime);
+				// Smooth time is in sixtieths of a second, so the follow lag is the same at any frame rate.
+				v3.x = Mathf.SmoothDamp(v3.x, tarPos.x, ref curCamVel.x, camCloseToTargetSpeed / 60f);
+				v3.y = Mathf.SmoothDamp(v3.y, tarPos.y, ref curCamVel.y, camCloseToTargetSpeedY / 60f);
 				v3.z = oriZ;
 				
 				trans.position = v3;
@@ -242,8 +242,7 @@ public class CameraController : MonoBehaviour
 	public void ShakeAWhile()
 	{
 		skw_curAng = skw_maxAngle;
-		// This overload keeps the speed's sign; the other takes its absolute value.
-		skw_curSpeed = skw_speed;
+		skw_curSpeed = Mathf.Abs(skw_speed);
 		skw_timer = skw_timeSec;
 	}
 	public void ShakeAWhile(float angle, float speed, float timeSec)

@@ -82,13 +82,13 @@ public class Camera_LookAtMarker : MonoBehaviour
 			}
 		}
 		else if(looking) {
-			// Leaving the range turns look-at off even if another marker set it.
-			if(overrideCamSize)
+			// Leaving the range turns look-at off, unless another marker has taken it over since.
+			if(overrideCamSize && camc.curLookAtPointerID == _tra.GetInstanceID())
 			{
 				camc.lookAtOverrideCamSize = false;
 			}
 			
-			camc.lookAt = false;
+			if(camc.curLookAtPointerID == _tra.GetInstanceID()) camc.lookAt = false;
 			looking = false;
 		}
 		

@@ -112,8 +112,8 @@ public class CullingMachine : MonoBehaviour
         {
             tarWShakers[index].values[i].enabled = false;
 
-            // Audio on shakers is silenced when a group is hidden, but EnableTarget never turns it
-            // back on.
+            // Audio on shakers is silenced when a group is hidden; each shaker turns its source back
+            // on itself when it next plays.
             if( tarWShakers[index].values[i].GetComponent<AudioSource>() )
             {
                 tarWShakers[index].values[i].GetComponent<AudioSource>().enabled = false;

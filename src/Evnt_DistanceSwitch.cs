@@ -53,18 +53,19 @@ public class Evnt_DistanceSwitch : MonoBehaviour
     // Update is called once per frame
     void Update ( )
     {
-        // Disabling stops later frames only; this frame still continues and a null reference here
-        // would throw below.
+        // Disabling stops later frames only, so this frame returns at once.
         if( targetTrans == null )
         {
             Debug.Log( "targetTrans is null. (" + name + ")" );
             GetComponent<Evnt_DistanceSwitch>().enabled = false;
+            return;
         }
 
         if( targetEvent == null )
         {
             Debug.Log( "targetEvent is null. (" + name + ")" );
             GetComponent<Evnt_DistanceSwitch>().enabled = false;
+            return;
         }
 
         if( switchType == SwitchType.OnlyOnce )

@@ -87,8 +87,8 @@ public class FallenLeaf : MonoBehaviour
         _tra.localPosition = v3;
 
         v3 = _tra.eulerAngles;
-        // Step is per frame, not scaled by deltaTime, so turning speed depends on frame rate.
-        v3.z = Mathf.MoveTowardsAngle( v3.z, curAngle, curWindSpeed * rotSpeedOffset );
+        // Turns by curWindSpeed * rotSpeedOffset degrees a second.
+        v3.z = Mathf.MoveTowardsAngle( v3.z, curAngle, curWindSpeed * rotSpeedOffset * curDelta );
         _tra.eulerAngles = v3;
     }
 }

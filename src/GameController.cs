@@ -39,6 +39,7 @@ public class GameController : MonoBehaviour {
 	public float ld_toFadeInTimeSec;
 	public float ld_fadeInSec;
 	float ld_fadeInTimer;
+	string ld_syncFrom;
 
 	public bool sv_loaded;
 	bool sv_woDc;
@@ -110,6 +111,11 @@ public class GameController : MonoBehaviour {
 		if(ld_curInfo != null && ld_curInfo.isDone) {
 			AfterLoading();
 			ld_curInfo = null;
+		}
+		// A plain load switches the scene at the end of the frame; AfterLoading waits for it.
+		if(ld_syncFrom != null && Application.loadedLevelName != ld_syncFrom) {
+			ld_syncFrom = null;
+			AfterLoading();
 		}
 
 		if(ld_fadeAfterLoaded && ld_fadeInTimer > 0f) {
@@ -279,7 +285,7 @@ public class GameController : MonoBehaviour {
 			} else {
 				Application.LoadLevel(loadscreenName);
 			}
-			AfterLoading();
+			ld_syncFrom = Application.loadedLevelName;
 		} else {
 			if(Application.loadedLevelName == loadscreenName) {
 				ld_curInfo = Application.LoadLevelAsync(levelName);

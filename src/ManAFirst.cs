@@ -261,8 +261,6 @@ public class ManAFirst : MonoBehaviour {
                                 }
                             }
 
-                            anim.SetBool("Stamped", true);
-                            stamped = true;
                             fts_timer += Time.deltaTime;
                             if (fts_timer >= fts_waitTimeSec) {
                                 anim.SetBool("Stamped", true);

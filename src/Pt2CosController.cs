@@ -360,7 +360,7 @@ public class Pt2CosController : MonoBehaviour {
             {
                 camc.lookAt = false;
             }
-            if (leg_turned)
+            if (leg_turned && end_timer != -1f)
             {
                 // 0 means "not armed"; it becomes end_waitSec once, and -1 afterwards stops it
                 // from arming again.

@@ -257,10 +257,8 @@ public class Spidie_FlowerShaker : MonoBehaviour
             }
 
             // Sound Part
-            if (clip != null && esp != null)
+            if (clip_break != null && esp != null)
             {
-                // This plays clip_break, but it is gated on clip, so it only sounds when both
-                // clips are set.
                 esp.PlayAtPosition (clip_break, target, seVolume, true, false, false);
             }
 

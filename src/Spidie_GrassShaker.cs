@@ -74,8 +74,12 @@ public class Spidie_GrassShaker : MonoBehaviour
             oriAngle[i] = shakables[i].localEulerAngles.z;
         }
 
-        // A short offset array is padded with zeros so indexing by shakable never runs past its
-        // end; lurchOffset gets no such padding.
+        // Short offset arrays are padded with zeros so indexing by shakable never runs past their
+        // ends.
+        if (lurchOffset.Length < shakables.Length)
+        {
+            System.Array.Resize (ref lurchOffset, shakables.Length);
+        }
         if (shakeAngleOffset.Length < shakables.Length)
         {
             float[] arr = new float[shakables.Length];
@@ -108,7 +112,7 @@ public class Spidie_GrassShaker : MonoBehaviour
                 v3 = shakables[i].localEulerAngles;
                 // Both speeds scale with the spider's normalised speed, so the grass freezes in
                 // place when the spider stops.
-                v3.z = Mathf.MoveTowardsAngle (v3.z, (shakeAngle + shakeAngleOffset[i]) * curSpiDir, shakeSpeed * curDelta * _spa.curVelNor);
+                v3.z = Mathf.MoveTowardsAngle (v3.z, oriAngle[i] + (shakeAngle + shakeAngleOffset[i]) * curSpiDir, shakeSpeed * curDelta * _spa.curVelNor);
                 shakables[i].localEulerAngles = v3;
 
 

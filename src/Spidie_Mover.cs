@@ -293,7 +293,7 @@ public class Spidie_Mover : MonoBehaviour
         }
 
         // Wall Protector
-        if (curFixedAngle <= 90 && curFixedAngle >= -90)
+        if (curFixedAngle <= 90 || curFixedAngle >= 270)
         {
             // Against a WorldLimit wall the smoothed motion is zeroed only for input pushing into
             // that wall.
@@ -383,7 +383,7 @@ public class Spidie_Mover : MonoBehaviour
         }
         if (debug_DrawLines)
         {
-            Debug.DrawRay (d2FromCurPos + (trans.right * movingSpeed), v3, Color.cyan);
+            Debug.DrawRay (d2FromCurPos + (trans.right * curSpeed), v3, Color.cyan);
         }
 
         // R1 Ray //
@@ -556,8 +556,8 @@ public class Spidie_Mover : MonoBehaviour
         }
         ltstClcdAng = curCalcTarAng;
 
-        // rotating is raw angle difference, so a step across 0 and 360 counts as a large turn.
-        if (Mathf.Abs (curAng - curFinTarAng) > ignNumForFinAng)
+        // rotating is the shortest angle difference, so a step across 0 and 360 counts as a small turn.
+        if (Mathf.Abs (Mathf.DeltaAngle (curAng, curFinTarAng)) > ignNumForFinAng)
         {
             rotating = true;
         } else {

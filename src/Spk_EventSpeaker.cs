@@ -36,7 +36,7 @@ public class Spk_EventSpeaker : MonoBehaviour {
 	}
 
 	void Update () {
-		// Counts clip.length down with scaled Time.deltaTime.
+		// Counts the clip's playing time down with scaled Time.deltaTime.
 		if (curLeng > 0){
 			curLeng -= Time.deltaTime;
 
@@ -243,7 +243,8 @@ public class Spk_EventSpeaker : MonoBehaviour {
 	//overload that allows for control of the play volume and pitch in addition to the effects in version 6
 	public void PlayAtPosition (AudioClip clip, Transform target, float volume, float pitch, bool chaseTarget, bool dynamicPan, bool dynamicVolume){
 		ResetFlags();
-		curLeng = clip.length;
+		// A clip played at half pitch lasts twice as long.
+		curLeng = clip.length / Mathf.Abs(pitch);
 		trans.position = target.position;
 		aus.enabled = true;
 		aus.clip = clip;

@@ -111,11 +111,15 @@ public class Spk_Track : MonoBehaviour {
 		if (FindObjectOfType<GameController>())
 		{
 			int pt = FindObjectOfType<GameController>().playthroughsCount;
-			// Only a playthrough count of exactly 1 picks the pt1 tracks. Any other count,
-			// including 2 or more, uses the base track.
+			// A playthrough count of 1 picks the pt1 tracks and 2 the pt2 tracks; any other
+			// count uses the base track.
 			if (pt == 1)
 			{	//if game has been played once
 					SetQueue(pt1_trackA, pt1_ta_Volume);
+			}
+			else if (pt == 2)
+			{
+					SetQueue(pt2_trackA, pt2_ta_Volume);
 			}
 			else
 			{
@@ -137,6 +141,10 @@ public class Spk_Track : MonoBehaviour {
 			{	//if game has been played once
 					SetQueue(pt1_trackB, pt1_tb_Volume);
 			}
+			else if (pt == 2)
+			{
+					SetQueue(pt2_trackB, pt2_tb_Volume);
+			}
 			else
 			{
 					//(else) it's first trial, base track
@@ -156,6 +164,10 @@ public class Spk_Track : MonoBehaviour {
 			if (pt == 1)
 			{	//if game has been played once
 					SetQueue(pt1_trackC, pt1_tc_Volume);
+			}
+			else if (pt == 2)
+			{
+					SetQueue(pt2_trackC, pt2_tc_Volume);
 			}
 			else
 			{

@@ -104,14 +104,16 @@ public class Spk_VolumeController : MonoBehaviour
 								}
 						}
 						
-						// The sources are disabled only after every one of them has reached 0.
-						// Without turnOffWhenOut, targetEnabled stays true and this fade check
-						// runs every frame.
-						if (turnOffWhenOut && soundCount == _aus.Length)
+						// Once every source has reached 0 the speaker counts as off, so it comes back
+						// on inside; only turnOffWhenOut disables the sources.
+						if (soundCount == _aus.Length)
 						{
 								foreach (AudioSource aus in _aus)
 								{
-										aus.enabled = false;
+										if (turnOffWhenOut)
+										{
+												aus.enabled = false;
+										}
 								}
 								
 								targetEnabled = false;

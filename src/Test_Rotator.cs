@@ -92,10 +92,11 @@ public class Test_Rotator : MonoBehaviour {
             v3 = (Vector3)curLand.point - legEdges0[3].position;
             v3.Normalize();
 
-            // Atan2(x, y) measures from the up axis, not from the x axis.
+            // Atan2(x, y) measures clockwise from the up axis, so the leg turns by its negative to
+            // point its up axis at the hit.
             f = Mathf.Atan2(v3.x, v3.y) * Mathf.Rad2Deg;
 
-            legs0[3].rotation = Quaternion.AngleAxis(f, Vector3.forward);
+            legs0[3].rotation = Quaternion.AngleAxis(-f, Vector3.forward);
         }else{
             curLandName = string.Empty;
             rayColor = Color.white;

@@ -133,8 +133,8 @@ public class TextCoordinator : MonoBehaviour
 					str_offt = texts [cur].Substring (texts [cur].LastIndexOfAny (chaSplitChar) + 1);
 					str_offt = str_offt.Trim ();
 					// An unparsable or zero scale falls back to 1, so a caption is never shrunk to
-					// nothing. Example: "Hi|Hola|1.5" gives characterSize x1.5.
-					if (!float.TryParse (str_offt, out str_offs [cur])) {
+					// nothing. Example: "Hi|Hola|1.5" gives characterSize x1.5, with a dot in any culture.
+					if (!float.TryParse (str_offt, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out str_offs [cur])) {
 						str_offs [cur] = 1;
 					}
 					if (str_offs [cur] == 0) {
@@ -147,9 +147,9 @@ public class TextCoordinator : MonoBehaviour
 
 			for (cur = 0; cur < tmTars.Length; cur++) {
 				// Scene captions have their line breaks flattened to spaces so they can match
-				// single-line heads; only '\r' is replaced when both are present.
+				// single-line heads; a "\r\n" pair becomes one space.
 				if (tmTars [cur].text.Contains ("\r")) {
-					tmTars [cur].text = tmTars [cur].text.Replace ("\r", " ");
+					tmTars [cur].text = tmTars [cur].text.Replace ("\r\n", " ").Replace ("\r", " ").Replace ("\n", " ");
 				} else if (tmTars [cur].text.Contains ("\n")) {
 					tmTars [cur].text = tmTars [cur].text.Replace ("\n", " ");
 				}
@@ -157,8 +157,8 @@ public class TextCoordinator : MonoBehaviour
 
 			for (cur = 0; cur < str_trns.Length; cur++) {
 				// The linebreak token in a translation becomes a real newline, e.g. "A<br>B" with
-				// linebreak "<br>" shows two lines.
-				if (str_trns [cur].Contains (linebreak)) {
+				// linebreak "<br>" shows two lines; an empty linebreak leaves translations as they are.
+				if (linebreak != "" && str_trns [cur].Contains (linebreak)) {
 					str_trns [cur] = str_trns [cur].Replace (linebreak, "\n");
 				}
 			}

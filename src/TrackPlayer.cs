@@ -40,12 +40,16 @@ public class TrackPlayer : MonoBehaviour
 	
 	public void PlayTrack (AudioClip track)
 	{
+		// A new track cancels a fade that is still running and plays at masterVolume.
+		fdoTimer = 0;
+		_aus.volume = masterVolume;
 		_aus.clip = track;
 		_aus.Play ();
 	}
 	
 	public void PlayTrack (AudioClip track, float volume)
 	{
+		fdoTimer = 0;
 		_aus.clip = track;
 		_aus.volume = volume;
 		

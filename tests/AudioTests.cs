@@ -208,7 +208,7 @@ public class AudioTests : SceneTest
 		return Add<Spk_EventSpeaker> (go, e => { e.aus = src; e.cam = cam; e.masterVolume = .8f; });
 	}
 
-	/// J35: the full overload moves to and chases the target, pans and sets volume by its screen x, stops at the end.
+	/// J35: the full overload moves to and chases the target, pans and sets volume by its screen x, stops at the end (later at a lower pitch).
 	[Fact]
 	public void EventSpeakerPlaysAtTarget ()
 	{
@@ -229,6 +229,11 @@ public class AudioTests : SceneTest
 		Host.Run (1);
 		Assert.False (src.enabled || src.isPlaying);
 		Assert.Null (src.clip);
+		ev.PlayAtPosition (Clip ("h"), t, 1, .5f, false, false, false);
+		Host.Run (1.5f);
+		Assert.True (src.enabled);
+		Host.Run (.6f);
+		Assert.False (src.enabled);
 	}
 
 	/// J35: the shorter overloads play at full volume and pitch 1 without chasing; Stop ends the sound.
@@ -378,7 +383,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (0, Count ("Trk: y"));
 	}
 
-	/// J37: TrackPlayer plays a track and fades it out over fadeSpeed seconds; with 0 it stops at once.
+	/// J37: TrackPlayer plays a track and fades it out over fadeSpeed seconds, a new track plays at masterVolume; with 0 it stops at once.
 	[Fact]
 	public void TrackPlayerPlaysAndFadesOut ()
 	{
@@ -394,36 +399,40 @@ public class AudioTests : SceneTest
 		Host.Run (1.1f);
 		Assert.Equal (0f, src.volume);
 		Assert.True (src.isPlaying);
+		tp.PlayTrack (Clip ("v", 60));
+		Host.Frame ();
+		Assert.Equal (1f, src.volume);
 		tp.fadeSpeed = 0;
 		tp.PlayTrack (Clip ("u", 60));
 		tp.StopTrack (true);
 		Assert.False (src.isPlaying);
-		Assert.Equal (new[] { "Tp: t", "Tp: u" }, Host.Heard);
+		Assert.Equal (new[] { "Tp: t", "Tp: v", "Tp: u" }, Host.Heard);
 	}
 
-	/// J38: sources follow the distance inside maxDistance, fade and turn off outside, come back on inside and are heard again.
+	/// J38: sources follow the distance inside maxDistance, fade (and turn off) outside, come back inside (heard again if turned off).
 	[Theory]
-	[InlineData (false, 1f, .9f)]
-	[InlineData (true, .6f, .1f)]
-	public void VolumeControllerByDistance (bool fade, float inside, float back)
+	[InlineData (false, true, 1f, .9f)]
+	[InlineData (true, true, .6f, .1f)]
+	[InlineData (false, false, 1f, .9f)]
+	public void VolumeControllerByDistance (bool fade, bool turnOff, float inside, float back)
 	{
 		GameObject spk = Make ("Spk");
 		Add<AudioSource> (spk, a => a.clip = Clip ("x", 60)); Add<AudioSource> (spk, a => a.clip = Clip ("x", 60));
 		Transform t = Make ("T", 5).transform;
 		Add<Spk_VolumeController> (Make ("Vc"), v => {
 			v.targetSpeaker = spk.GetComponent<AudioSource> (); v.targetObject = t; v.maxDistance = 10;
-			v.maxVolume = .9f; v.minVolume = .3f; v.fade = fade; v.fadeSpeed = .1f; v.turnOffWhenOut = true;
+			v.maxVolume = .9f; v.minVolume = .3f; v.fade = fade; v.fadeSpeed = .1f; v.turnOffWhenOut = turnOff;
 		});
 		var all = spk.GetComponents<AudioSource> ();
 		Host.Frame ();
 		Assert.All (all, s => Assert.Equal (inside, s.volume, 4));
 		t.position = new Vector3 (20, 0, 0);
 		Host.Run (.5f);
-		Assert.All (all, s => Assert.False (s.enabled || s.volume > 0));
+		Assert.All (all, s => Assert.False (s.enabled == turnOff || s.volume > 0));
 		t.position = new Vector3 (5, 0, 0);
 		Host.Frame ();
 		Assert.All (all, s => Assert.True (s.enabled && s.isPlaying));
-		Assert.Equal (4, Host.Heard.Count);
+		Assert.Equal (turnOff ? 4 : 2, Host.Heard.Count);
 		Assert.All (all, s => Assert.Equal (back, s.volume, 4));
 		Host.Run (.5f);
 		Assert.All (all, s => Assert.Equal (fade ? .6f : .9f, s.volume, 4));

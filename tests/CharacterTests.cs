@@ -108,7 +108,7 @@ public class CharacterTests : SceneTest
 		Assert.Equal ("Speaker: foot", Host.Heard.Last ());
 	}
 
-	/// <summary>J27: on playthrough 1 the foot moves to the walker, shakes, stamps and sets Stamped.</summary>
+	/// <summary>J27: on playthrough 1 the foot moves to the walker, shakes, stamps and sets Stamped after fts_waitTimeSec.</summary>
 	[Fact]
 	public void ManAFirstPt1FootStampsTheWalker ()
 	{
@@ -125,9 +125,12 @@ public class CharacterTests : SceneTest
 		Assert.False (an.GetBool ("Stamped"));
 		Host.Run (0.2f);
 		Assert.Equal (2f, foot.transform.position.x);
-		Assert.True (an.GetBool ("Stamped"));
+		Assert.False (an.GetBool ("Stamped"));
 		Assert.Contains ("Esp: stamp", Host.Heard);
 		Assert.NotEqual (0f, Z (cc.gameObject));
+		Host.Run (1);
+		Assert.True (an.GetBool ("Stamped"));
+		Assert.Equal (2f, foot.transform.position.x);
 	}
 
 	/// <summary>J27: ManAFirstPt2 turns its targets towards random angles, picks new ones on arrival, stops on TurnOff.</summary>
@@ -372,7 +375,7 @@ public class CharacterTests : SceneTest
 		});
 	}
 
-	/// <summary>J31: lamp, legs, repeated sound with shake cues and wobble, fade, then EndingPlayer takes over.</summary>
+	/// <summary>J31: lamp, legs, repeated sound with shake cues and wobble, one fade, then EndingPlayer takes over.</summary>
 	[Fact]
 	public void Pt2CosRunsTheFinaleAndHandsOver ()
 	{
@@ -409,6 +412,9 @@ public class CharacterTests : SceneTest
 		Host.Run (0.2f);
 		Assert.True ((float)F (cc, "skw_timer") > 0);
 		Assert.NotEqual (0f, Z (spkT));
+		while (!gc.fd_isFading) Host.Frame ();
+		Host.Run (0.6f);
+		Assert.False (gc.fd_isFading);
 		Host.Run (1.5f);
 		Assert.False (cc.lookAt);
 		Assert.Equal (1f, gc.fd_sprite.color.a);

@@ -101,18 +101,32 @@ public class PlayerTests : SceneTest
 		Assert.True (m.transform.position.y > y);
 	}
 
-	// Input into a WorldLimit wall is dropped (after the step that first sees it); input away still walks.
-	[Fact]
-	public void J19_WorldLimitDropsInputIntoIt ()
+	// Input into a WorldLimit wall is dropped (after the steps that first see it), upright or tilted a little left; input away still walks.
+	[Theory, InlineData (0), InlineData (-5)]
+	public void J19_WorldLimitDropsInputIntoIt (float tilt)
 	{
 		Spidie_Mover m = Walker ();
+		m.canRotate = false;
+		m.transform.eulerAngles = new Vector3 (0, 0, tilt);
 		Box ("Wall", 2, 2, 1, 4, 0, "WorldLimit");
 		Host.SetAxis ("Horizontal", 1);
-		Step (m);
+		Step (m); Step (m);
 		Assert.Equal (0f, Step (m) + Step (m) + Step (m), 5);
 		Host.SetAxis ("Horizontal", -1);
 		Host.Run (.2f, .02f);
 		Assert.True (m.transform.position.x < -.3f);
+	}
+
+	// A body a hair left of upright on a flat road is not turning, so its step is not held to 0.2.
+	[Fact]
+	public void J19_MoverNearUprightIsNotSlowedAsTurning ()
+	{
+		Spidie_Mover m = Walker ();
+		m.canRotate = false; m.movingSpeed = .5f;
+		m.transform.eulerAngles = new Vector3 (0, 0, -.5f);
+		Host.SetAxis ("Horizontal", 1);
+		Host.Run (.3f, .02f);
+		Assert.True (Step (m) > .45f);
 	}
 
 	// Walking either way, legs cycle F/M/B with the left side out of phase, hands switch, Speed follows, the tail finds tailHeight.

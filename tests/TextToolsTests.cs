@@ -89,6 +89,20 @@ public class TextToolsTests : SceneTest
 		Assert.True (b.transform.position.x > hash.position.x && at.position.x > b.transform.position.x);
 	}
 
+	/// <summary>J40: with the default empty linebreak and a culture that writes a decimal comma, "1.5" still scales by 1.5.</summary>
+	[Fact]
+	public void TextCoordinatorEmptyLinebreakAndDotScaleInAnyCulture ()
+	{
+		DataDir ("Two Lines|Uno Dos|1.5\n");
+		TextMesh two = Cap ("Two Lines");
+		var tc = Add<TextCoordinator> (Make ("TC"), t => { t.folderName = "Lang"; t.textFileName = "en.txt"; t.splitChar = '|'; });
+		var culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo ("de-DE");
+		try { tc.TurnOn (); } finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+		Assert.Equal ("Uno Dos", two.text);
+		Assert.Equal (0.15f, two.characterSize, 4);
+	}
+
 	/// <summary>J40 Mistake: a missing translation file warns and leaves captions as they were.</summary>
 	[Fact]
 	public void TextCoordinatorMissingFileWarns ()
@@ -533,7 +547,7 @@ public class TextToolsTests : SceneTest
 		Assert.False (mta.doit);
 	}
 
-	/// <summary>J49: Test_Rotator aims leg 3 at the ray's hit, or copies edge 2 when nothing is hit.</summary>
+	/// <summary>J49: Test_Rotator points leg 3's up axis from edge 3 at the ray's hit, or copies edge 2 when nothing is hit.</summary>
 	[Fact]
 	public void RotatorAimsLegAtHit ()
 	{
@@ -547,7 +561,7 @@ public class TextToolsTests : SceneTest
 		var rot = Add<Test_Rotator> (Make ("Rot"), r => { r.rayCaster0 = caster; r.roadLayer = 1 << 8; r.rayDistance = 10; r.legs0 = legs; r.legEdges0 = edges; });
 		Host.Frame ();
 		Assert.Equal ("Ground", rot.curLandName);
-		Assert.Equal (135f, legs[3].eulerAngles.z, 3);
+		Assert.Equal (225f, legs[3].eulerAngles.z, 3);
 		box.enabled = false;
 		Host.Frame ();
 		Assert.Equal ("", rot.curLandName);

@@ -31,7 +31,7 @@ public class WindCameraEventTests : SceneTest
 		return Add<BallLightning> (go, b => {
 			b._aus = aus; b.wakeOnStart = true; b.lifeTime = 2; b.id_horizMinSpeed = 1; b.id_horizMaxSpeed = 2; b.id_horizMinDist = 1; b.id_horizMaxDist = 3; b.id_horizMaxRang = 4;
 			b.id_vertiSpeed = 0.5f; b.id_vertiMinDist = 0.2f; b.id_vertiMaxDist = 0.5f; b.dst_lgtMaxInts = 4; b.dst_lgtRang = 12; b.dst_lgtInSpeed = 10; b.dst_lgtOutSpeed = 10;
-			b.aus_maxDist = 10; b.aus_minVolume = 0.2f; b.aus_maxVolume = 1; b.aus_fadeSpeed = 0.1f; b.aus_maxPan = 1; set?.Invoke (b);
+			b.aus_maxDist = 10; b.aus_minVolume = 0.2f; b.aus_maxVolume = 1; b.aus_fadeSpeed = 6; b.aus_maxPan = 1; set?.Invoke (b);
 		});
 	}
 
