@@ -88,7 +88,10 @@ public class Camera_LookAtMarker : MonoBehaviour
 				camc.lookAtOverrideCamSize = false;
 			}
 			
-			if(camc.curLookAtPointerID == _tra.GetInstanceID()) camc.lookAt = false;
+			if(camc.curLookAtPointerID == _tra.GetInstanceID())
+			{
+				camc.lookAt = false;
+			}
 			looking = false;
 		}
 		

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.IO;
 using System.Text;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Replaces TextMesh captions whose whole text equals a head entry in the translation file, then
@@ -134,7 +135,7 @@ public class TextCoordinator : MonoBehaviour
 					str_offt = str_offt.Trim ();
 					// An unparsable or zero scale falls back to 1, so a caption is never shrunk to
 					// nothing. Example: "Hi|Hola|1.5" gives characterSize x1.5, with a dot in any culture.
-					if (!float.TryParse (str_offt, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out str_offs [cur])) {
+					if (!float.TryParse (str_offt, NumberStyles.Float, CultureInfo.InvariantCulture, out str_offs [cur])) {
 						str_offs [cur] = 1;
 					}
 					if (str_offs [cur] == 0) {

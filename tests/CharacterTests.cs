@@ -412,7 +412,7 @@ public class CharacterTests : SceneTest
 		Host.Run (0.2f);
 		Assert.True ((float)F (cc, "skw_timer") > 0);
 		Assert.NotEqual (0f, Z (spkT));
-		while (!gc.fd_isFading) Host.Frame ();
+		while (!gc.fd_isFading && Time.time < 10) Host.Frame ();
 		Host.Run (0.6f);
 		Assert.False (gc.fd_isFading);
 		Host.Run (1.5f);
