@@ -33,7 +33,7 @@ public class AudioTests : SceneTest
 
 	static AudioSource Src (Component c, int i = 0) { return c.GetComponents<AudioSource> ()[i]; }
 
-	/// J33: each playthrough picks its ambient, wind one-shot and bird clips and volumes.
+	/// Each playthrough picks its ambient, wind one-shot and bird clips and volumes.
 	[Theory]
 	[InlineData (0, "amb", .5f, "os0", .9f, "brd0")]
 	[InlineData (1, "amb1", .3f, "os1", .7f, "brd1")]
@@ -55,7 +55,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (bird, Src (a, 1).clip?.name);
 	}
 
-	/// J33: the wind one-shot plays once per approach, the blow once per crossing, both re-armed.
+	/// The wind one-shot plays once per approach, the blow once per crossing, both re-armed.
 	[Fact]
 	public void AmbientWindOneShotAndBlow ()
 	{
@@ -70,7 +70,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (.4f, Src (a).lastOneShotVolume);
 	}
 
-	/// J33: bird songs wait for brd_intvl, then play by brd_prob on source 1 with volume and pan.
+	/// Bird songs wait for brd_intvl, then play by brd_prob on source 1 with volume and pan.
 	[Theory]
 	[InlineData (100f, 1)]
 	[InlineData (0f, 0)]
@@ -89,7 +89,7 @@ public class AudioTests : SceneTest
 		Assert.InRange (Src (a, 1).panStereo, -.3f, .3f);
 	}
 
-	/// J33: with fd_enabled all sources fade in at start and out on FadeOutAudio.
+	/// With fd_enabled all sources fade in at start and out on FadeOutAudio.
 	[Fact]
 	public void AmbientFadesInAndOut ()
 	{
@@ -103,7 +103,7 @@ public class AudioTests : SceneTest
 		Assert.All (a.GetComponents<AudioSource> (), s => Assert.Equal (0f, s.volume));
 	}
 
-	/// J33: ReturnToOriAmb restores the original ambient, wind and bird settings after a playthrough's.
+	/// ReturnToOriAmb restores the original ambient, wind and bird settings after a playthrough's.
 	[Fact]
 	public void AmbientReturnsToOriginal ()
 	{
@@ -121,7 +121,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (.9f, Src (a).lastOneShotVolume);
 	}
 
-	/// J34: a whisper repeats on source 2, quieter as it runs out, then is deleted; pan swings, blur follows.
+	/// A whisper repeats on source 2, quieter as it runs out, then is deleted; pan swings, blur follows.
 	[Fact]
 	public void WhisperRepeatsFadesAndEnds ()
 	{
@@ -151,7 +151,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (5f, tilt.maxBlurSize);
 	}
 
-	/// J34: DeleteWhisper(id) removes that whisper; a later one keeps its own interval; ids past the end are ignored.
+	/// DeleteWhisper(id) removes that whisper; a later one keeps its own interval; ids past the end are ignored.
 	[Fact]
 	public void WhisperDeleteKeepsOthersIntervals ()
 	{
@@ -168,7 +168,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (1, Count ("Amb: b"));
 	}
 
-	/// J34: Spk_WhisperMaker adds all whispers at once or one per interval, padding short arrays.
+	/// Spk_WhisperMaker adds all whispers at once or one per interval, padding short arrays.
 	[Theory]
 	[InlineData (0f, 3)]
 	[InlineData (1f, 1)]
@@ -188,7 +188,7 @@ public class AudioTests : SceneTest
 		Assert.InRange (Src (a, 2).lastOneShotVolume, .75f, 1f);
 	}
 
-	/// J34: Test_WhisperTester adds a whisper by its add flag and deletes it by del and delId.
+	/// Test_WhisperTester adds a whisper by its add flag and deletes it by del and delId.
 	[Fact]
 	public void WhisperTesterAddsAndDeletes ()
 	{
@@ -208,7 +208,7 @@ public class AudioTests : SceneTest
 		return Add<Spk_EventSpeaker> (go, e => { e.aus = src; e.cam = cam; e.masterVolume = .8f; });
 	}
 
-	/// J35: the full overload moves to and chases the target, pans and sets volume by its screen x, stops at the end (later at a lower pitch).
+	/// The full overload moves to and chases the target, pans and sets volume by its screen x, stops at the end (later at a lower pitch).
 	[Fact]
 	public void EventSpeakerPlaysAtTarget ()
 	{
@@ -236,7 +236,7 @@ public class AudioTests : SceneTest
 		Assert.False (src.enabled);
 	}
 
-	/// J35: the shorter overloads play at full volume and pitch 1 without chasing; Stop ends the sound.
+	/// The shorter overloads play at full volume and pitch 1 without chasing; Stop ends the sound.
 	[Fact]
 	public void EventSpeakerOverloadsAndStop ()
 	{
@@ -275,7 +275,7 @@ public class AudioTests : SceneTest
 		});
 	}
 
-	/// J36: random clips play back to back, never twice in a row, at masterVolume when volume is not dynamic.
+	/// Random clips play back to back, never twice in a row, at masterVolume when volume is not dynamic.
 	[Fact]
 	public void RandomSpeakerPlaysBackToBack ()
 	{
@@ -287,7 +287,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (.8f, rs.aus.volume);
 	}
 
-	/// J36: TurnOn plays with pan and volume by the target's screen x; TurnOff silences it.
+	/// TurnOn plays with pan and volume by the target's screen x; TurnOff silences it.
 	[Fact]
 	public void RandomSpeakerDynamicAndTurnOnOff ()
 	{
@@ -309,7 +309,7 @@ public class AudioTests : SceneTest
 		Assert.False (rs.aus.enabled || rs.aus.isPlaying);
 	}
 
-	/// J36: each clip shakes the camera (scaled by distance when limited); no camcon is logged.
+	/// Each clip shakes the camera (scaled by distance when limited); no camcon is logged.
 	[Theory]
 	[InlineData (false, true, 2f)]
 	[InlineData (true, true, 1f)]
@@ -329,7 +329,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (!hasCamcon, Host.Logged.Any (l => l.Contains ("camcon is null")));
 	}
 
-	/// J37: PlayTrackX fades the current track out by fadeSpeed per frame, then starts its track (pt1 ones on playthrough 1).
+	/// PlayTrackX fades the current track out by fadeSpeed per frame, then starts its track (pt1 ones on playthrough 1).
 	[Theory]
 	[InlineData ("A", 1, "a1", .4f)]
 	[InlineData ("B", 1, "b1", .35f)]
@@ -363,7 +363,7 @@ public class AudioTests : SceneTest
 		Assert.Equal ("Trk: " + clip, Host.Heard.Last ());
 	}
 
-	/// J37: PlayTrack queues any clip, masterVolume rescales it, StopTrack stops and drops the queue.
+	/// PlayTrack queues any clip, masterVolume rescales it, StopTrack stops and drops the queue.
 	[Fact]
 	public void TrackPlayTrackMasterVolumeAndStop ()
 	{
@@ -383,7 +383,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (0, Count ("Trk: y"));
 	}
 
-	/// J37: TrackPlayer plays a track and fades it out over fadeSpeed seconds, a new track plays at masterVolume; with 0 it stops at once.
+	/// TrackPlayer plays a track and fades it out over fadeSpeed seconds, a new track plays at masterVolume; with 0 it stops at once.
 	[Fact]
 	public void TrackPlayerPlaysAndFadesOut ()
 	{
@@ -409,7 +409,7 @@ public class AudioTests : SceneTest
 		Assert.Equal (new[] { "Tp: t", "Tp: v", "Tp: u" }, Host.Heard);
 	}
 
-	/// J38: sources follow the distance inside maxDistance, fade (and turn off) outside, come back inside (heard again if turned off).
+	/// Sources follow the distance inside maxDistance, fade (and turn off) outside, come back inside (heard again if turned off).
 	[Theory]
 	[InlineData (false, true, 1f, .9f)]
 	[InlineData (true, true, .6f, .1f)]
@@ -438,7 +438,7 @@ public class AudioTests : SceneTest
 		Assert.All (all, s => Assert.Equal (fade ? .6f : .9f, s.volume, 4));
 	}
 
-	/// J38 Mistake: no target speaker logs an error, disables the controller and Start stops there.
+	/// No target speaker logs an error, disables the controller and Start stops there.
 	[Fact]
 	public void VolumeControllerWithoutSpeakerLogs ()
 	{
@@ -448,7 +448,7 @@ public class AudioTests : SceneTest
 		Assert.False (vc.enabled);
 	}
 
-	/// J39: PlayClips1 (an animation event) plays a random clip at a random pitch only while its source is enabled.
+	/// PlayClips1 (an animation event) plays a random clip at a random pitch only while its source is enabled.
 	[Fact]
 	public void AnimatorSpeakerPlaysOnEvent ()
 	{
@@ -471,7 +471,7 @@ public class AudioTests : SceneTest
 		Assert.Empty (Host.Logged);
 	}
 
-	/// J39: Test_SeTester plays its clip and stops it at its end, or plays it as a one-shot.
+	/// Test_SeTester plays its clip and stops it at its end, or plays it as a one-shot.
 	[Theory]
 	[InlineData (false)]
 	[InlineData (true)]

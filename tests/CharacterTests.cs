@@ -50,7 +50,7 @@ public class CharacterTests : SceneTest
 	static object F (object o, string f) { return o.GetType ().GetField (f, BindingFlags.NonPublic | BindingFlags.Instance).GetValue (o); }
 	static float Z (GameObject g) { return Mathf.DeltaAngle (0, g.transform.localEulerAngles.z); }
 
-	/// <summary>J27: the animator wakes near, TurnOn shocks, an approach steps it back, it runs out and is destroyed.</summary>
+	/// <summary>The animator wakes near, TurnOn shocks, an approach steps it back, it runs out and is destroyed.</summary>
 	[Fact]
 	public void ManAFirstStepsBackRunsOutAndIsDestroyed ()
 	{
@@ -88,7 +88,7 @@ public class CharacterTests : SceneTest
 		Assert.True (man == null);
 	}
 
-	/// <summary>J27: animation events: shakes only while the animator runs, bare-foot sounds.</summary>
+	/// <summary>Animation events: shakes only while the animator runs, bare-foot sounds.</summary>
 	[Fact]
 	public void ManAFirstEventsShakeOnlyWhileAnimatorRuns ()
 	{
@@ -108,7 +108,7 @@ public class CharacterTests : SceneTest
 		Assert.Equal ("Speaker: foot", Host.Heard.Last ());
 	}
 
-	/// <summary>J27: on playthrough 1 the foot moves to the walker, shakes, stamps and sets Stamped after fts_waitTimeSec.</summary>
+	/// <summary>On playthrough 1 the foot moves to the walker, shakes, stamps and sets Stamped after fts_waitTimeSec.</summary>
 	[Fact]
 	public void ManAFirstPt1FootStampsTheWalker ()
 	{
@@ -133,7 +133,7 @@ public class CharacterTests : SceneTest
 		Assert.Equal (2f, foot.transform.position.x);
 	}
 
-	/// <summary>J27: ManAFirstPt2 turns its targets towards random angles, picks new ones on arrival, stops on TurnOff.</summary>
+	/// <summary>ManAFirstPt2 turns its targets towards random angles, picks new ones on arrival, stops on TurnOff.</summary>
 	[Fact]
 	public void ManAFirstPt2JittersTargetsUntilTurnOff ()
 	{
@@ -151,7 +151,7 @@ public class CharacterTests : SceneTest
 		Assert.Equal (y, t1.transform.eulerAngles.y);
 	}
 
-	/// <summary>J28: ManASecond walks left after TurnOn, shakes by distance through its bridge, and is destroyed at endPoint.</summary>
+	/// <summary>ManASecond walks left after TurnOn, shakes by distance through its bridge, and is destroyed at endPoint.</summary>
 	[Fact]
 	public void ManASecondWalksLeftShakesAndIsDestroyed ()
 	{
@@ -176,7 +176,7 @@ public class CharacterTests : SceneTest
 		Assert.True (man == null);
 	}
 
-	/// <summary>J28: ManASecondPt1 runs out when the walker passes its point, footsteps at the speaker, DestroyThisMan.</summary>
+	/// <summary>ManASecondPt1 runs out when the walker passes its point, footsteps at the speaker, DestroyThisMan.</summary>
 	[Fact]
 	public void ManASecondPt1RunsOutWithFootsteps ()
 	{
@@ -206,7 +206,7 @@ public class CharacterTests : SceneTest
 		Assert.False (esp.aus.enabled);
 	}
 
-	/// <summary>J29: act two rises with timed shakes, Idle -> Finds -> Rush, the fatal foot freezes the walker and ends the game.</summary>
+	/// <summary>Act two rises with timed shakes, Idle -> Finds -> Rush, the fatal foot freezes the walker and ends the game.</summary>
 	[Fact]
 	public void ManAThirdRisesHuntsAndEndsTheGame ()
 	{
@@ -258,7 +258,7 @@ public class CharacterTests : SceneTest
 		Assert.Equal (1, gc.playthroughsCount);
 	}
 
-	/// <summary>J29: act one Finds once the walker passes its point; the bridge forwards the four events.</summary>
+	/// <summary>Act one Finds once the walker passes its point; the bridge forwards the four events.</summary>
 	[Fact]
 	public void ManAThirdActOneAndBridge ()
 	{
@@ -291,7 +291,7 @@ public class CharacterTests : SceneTest
 		Assert.Equal ("Default", own.sortingLayerName);
 	}
 
-	/// <summary>J30: the stand-up pins the walker, then limbs, head and eyes follow, it laughs and lights soul flowers.</summary>
+	/// <summary>The stand-up pins the walker, then limbs, head and eyes follow, it laughs and lights soul flowers.</summary>
 	[Fact]
 	public void ManBFirstStandsUpFollowsAndLaughs ()
 	{
@@ -343,7 +343,7 @@ public class CharacterTests : SceneTest
 		Assert.True (f2.GetComponent<Light> ().enabled);
 	}
 
-	/// <summary>J30: on playthrough 1 TurnOn sets Pt1Action and leaves the walker free; the pt1 events play their clips.</summary>
+	/// <summary>On playthrough 1 TurnOn sets Pt1Action and leaves the walker free; the pt1 events play their clips.</summary>
 	[Fact]
 	public void ManBFirstPt1Action ()
 	{
@@ -375,7 +375,7 @@ public class CharacterTests : SceneTest
 		});
 	}
 
-	/// <summary>J31: lamp, legs, repeated sound with shake cues and wobble, one fade, then EndingPlayer takes over.</summary>
+	/// <summary>Lamp, legs, repeated sound with shake cues and wobble, one fade, then EndingPlayer takes over.</summary>
 	[Fact]
 	public void Pt2CosRunsTheFinaleAndHandsOver ()
 	{
@@ -423,7 +423,7 @@ public class CharacterTests : SceneTest
 		Assert.False (sp.GetComponent<Spidie_Mover> ().canMove);
 	}
 
-	/// <summary>J31: the idle sway follows the walker's speed; on another playthrough it destroys itself (Mistake).</summary>
+	/// <summary>The idle sway follows the walker's speed; on another playthrough it destroys itself.</summary>
 	[Theory]
 	[InlineData (2, 0f, 0f)]
 	[InlineData (2, 1f, 1f)]
@@ -437,7 +437,7 @@ public class CharacterTests : SceneTest
 		Assert.Equal (pt != 2, p == null);
 	}
 
-	/// <summary>J32: freezes the walker, changes the atmosphere, shows each scene, plays the track, and on a key exits.</summary>
+	/// <summary>Freezes the walker, changes the atmosphere, shows each scene, plays the track, and on a key exits.</summary>
 	[Fact]
 	public void EndingPlayerShowsScenesAndExitsOnKey ()
 	{

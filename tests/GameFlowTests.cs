@@ -53,7 +53,7 @@ public class GameFlowTests : SceneTest
 		return File.ReadAllText (Path.Combine (Application.persistentDataPath, "GameData.sav")).Trim ();
 	}
 
-	// J10: each splash moves the camera and fades; Submit cuts the first short; then spl_played.
+	// Each splash moves the camera and fades; Submit cuts the first short; then spl_played.
 	[Fact]
 	public void SplashShowsEachSplashSubmitShortensItThenPlayed ()
 	{
@@ -78,7 +78,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (gc.spl_finishPos, cam.position);
 	}
 
-	// J10, J13 mistakes: no SplashScreen and no DataController warn, and the game goes on to load the level.
+	// No SplashScreen and no DataController warn, and the game goes on to load the level.
 	[Fact]
 	public void NoSplashScreenOrDataControllerWarnsAndGoesOn ()
 	{
@@ -91,7 +91,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal ("Level", Application.loadedLevelName);
 	}
 
-	// J11: progress held at 0.9 through the wait and fade, icons per playthrough, atmo fades, then the level is set up.
+	// Progress held at 0.9 through the wait and fade, icons per playthrough, atmo fades, then the level is set up.
 	[Theory]
 	[InlineData (0, "---0,#--0,##-0,###0")]
 	[InlineData (1, "###0,##-0,#--0,---0")]
@@ -153,7 +153,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (Color.white, rock.color);
 	}
 
-	// J12: the count is loaded, or the file created with 0; a bad file warns; the saving icon fades in, holds and fades out.
+	// The count is loaded, or the file created with 0; a bad file warns; the saving icon fades in, holds and fades out.
 	[Theory]
 	[InlineData (null, 0, "Warning: Game folder is not found, DataController will create new save file.")]
 	[InlineData ("", 0, "Warning: GameData.sav file is not found, DataController will create new save file.")]
@@ -183,7 +183,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (0f, si.icon.color.a);
 	}
 
-	// J13, J11: EndGame counts 0, 1, 2, 0, saves, fades the ambience and reloads the loadscreen, whose new GameController gives way.
+	// EndGame counts 0, 1, 2, 0, saves, fades the ambience and reloads the loadscreen, whose new GameController gives way.
 	[Theory]
 	[InlineData (0, 1)]
 	[InlineData (1, 2)]
@@ -211,7 +211,7 @@ public class GameFlowTests : SceneTest
 		Assert.Single (Object.FindObjectsOfType<DataController> ());
 	}
 
-	// J13: ExitGame saves and quits after its delay.
+	// ExitGame saves and quits after its delay.
 	[Fact]
 	public void ExitGameSavesAndQuitsAfterTheDelay ()
 	{
@@ -224,7 +224,7 @@ public class GameFlowTests : SceneTest
 		Assert.True (Host.QuitRequested);
 	}
 
-	// J13 mistakes: without a DataController at the start nothing is saved; one lost after loading warns.
+	// Without a DataController at the start nothing is saved; one lost after loading warns.
 	[Theory]
 	[InlineData (false)]
 	[InlineData (true)]
@@ -252,7 +252,7 @@ public class GameFlowTests : SceneTest
 		return p.btn_cont.enabled && p.btn_quit.enabled && p.txts[0].enabled && p.imgs[0].enabled;
 	}
 
-	// J14: Pause shows the menu, selects Continue and stops time; again hides it and restores time.
+	// Pause shows the menu, selects Continue and stops time; again hides it and restores time.
 	[Fact]
 	public void PauseButtonShowsTheMenuAndStopsTimeThenHidesIt ()
 	{
@@ -271,7 +271,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (1f, Time.timeScale);
 	}
 
-	// J14: QuitGame from the open menu fades out and quits after qt_fadeTimeSec.
+	// QuitGame from the open menu fades out and quits after qt_fadeTimeSec.
 	[Fact]
 	public void QuitGameFadesOutAndQuits ()
 	{
@@ -287,7 +287,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (1f, Object.FindObjectOfType<GameController> ().fd_sprite.color.a);
 	}
 
-	// J14 mistakes: an empty action key or a missing button warns once and the menu never opens.
+	// An empty action key or a missing button warns once and the menu never opens.
 	[Theory]
 	[InlineData ("", false)]
 	[InlineData ("Pause", true)]
@@ -303,7 +303,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (1f, Time.timeScale);
 	}
 
-	// J15: the bundle of the current playthrough is applied, the others are not.
+	// The bundle of the current playthrough is applied, the others are not.
 	[Theory]
 	[InlineData (0)]
 	[InlineData (1)]
@@ -347,7 +347,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (6f + pt, Camera.main.orthographicSize);
 	}
 
-	// J16: Pt_ObjectDestroyer destroys on its playthroughs; Spidie_Tailor dresses on its own and undresses elsewhere.
+	// Pt_ObjectDestroyer destroys on its playthroughs; Spidie_Tailor dresses on its own and undresses elsewhere.
 	[Theory]
 	[InlineData (0, "pt0,pt0_1,pt0_2,self")]
 	[InlineData (1, "pt1,pt0_1,pt1_2")]
@@ -378,7 +378,7 @@ public class GameFlowTests : SceneTest
 		}
 	}
 
-	// J16 mistakes: no target and no GameController log errors and disable the destroyer.
+	// No target and no GameController log errors and disable the destroyer.
 	[Fact]
 	public void DestroyerWithoutTargetOrGameControllerLogsAndStops ()
 	{
@@ -389,7 +389,7 @@ public class GameFlowTests : SceneTest
 		Assert.False (d.enabled);
 	}
 
-	// J17: TurnOn (after loading) sets the playthrough's colour and effects; ChangeAtmo sets another's.
+	// TurnOn (after loading) sets the playthrough's colour and effects; ChangeAtmo sets another's.
 	[Theory]
 	[InlineData (0)]
 	[InlineData (1)]
@@ -421,7 +421,7 @@ public class GameFlowTests : SceneTest
 		Check ((pt + 1) % 3);
 	}
 
-	// J17: on playthrough 2, linked to Spk_Ambient, each bird song pulses the background up and back.
+	// On playthrough 2, linked to Spk_Ambient, each bird song pulses the background up and back.
 	[Fact]
 	public void BirdSongPulsesTheBackgroundOnPlaythroughTwo ()
 	{
@@ -440,7 +440,7 @@ public class GameFlowTests : SceneTest
 		Assert.Equal (Color.black, Camera.main.backgroundColor);
 	}
 
-	// J18: after loading, what the current quality's setting disallows is turned off, the rest kept.
+	// After loading, what the current quality's setting disallows is turned off, the rest kept.
 	[Fact]
 	public void QualityControllerTurnsOffWhatTheQualityDisallows ()
 	{
@@ -474,7 +474,7 @@ public class GameFlowTests : SceneTest
 		Assert.False (sun.enabled);
 	}
 
-	// J18 mistakes: no setting for the current quality, or none at all, logs an error.
+	// No setting for the current quality, or none at all, logs an error.
 	[Fact]
 	public void QualityControllerWithoutMatchingSettingLogsAnError ()
 	{

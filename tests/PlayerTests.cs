@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J19-J23: the walker on its road, its legs, landing sounds and the plants around it.</summary>
+/// <summary>The walker on its road, its legs, landing sounds and the plants around it.</summary>
 public class PlayerTests : SceneTest
 {
 	static GameObject Box (string name, float x, float y, float w, float h, float angle = 0, string tag = "Untagged")
@@ -68,7 +68,7 @@ public class PlayerTests : SceneTest
 
 	// Held input ramps the step to movingSpeed on the road at toGroundOffset, the shadow fades with height, release resets the ramp.
 	[Fact]
-	public void J19_MoverRampsWalksAndFadesShadow ()
+	public void MoverRampsWalksAndFadesShadow ()
 	{
 		Spidie_Mover m = Walker ();
 		m.shadow = Add<SpriteRenderer> (Make ("Shadow"));
@@ -88,7 +88,7 @@ public class PlayerTests : SceneTest
 
 	// On a 20 degree road the walker turns by rotationSpeed a step to the normal and walks up it.
 	[Fact]
-	public void J19_MoverTurnsToSlopeByRotationSpeed ()
+	public void MoverTurnsToSlopeByRotationSpeed ()
 	{
 		Spidie_Mover m = Walker (20);
 		Host.SetAxis ("Horizontal", 1);
@@ -103,7 +103,7 @@ public class PlayerTests : SceneTest
 
 	// Input into a WorldLimit wall is dropped (after the steps that first see it), upright or tilted a little left; input away still walks.
 	[Theory, InlineData (0), InlineData (-5)]
-	public void J19_WorldLimitDropsInputIntoIt (float tilt)
+	public void WorldLimitDropsInputIntoIt (float tilt)
 	{
 		Spidie_Mover m = Walker ();
 		m.canRotate = false;
@@ -119,7 +119,7 @@ public class PlayerTests : SceneTest
 
 	// A body a hair left of upright on a flat road is not turning, so its step is not held to 0.2.
 	[Fact]
-	public void J19_MoverNearUprightIsNotSlowedAsTurning ()
+	public void MoverNearUprightIsNotSlowedAsTurning ()
 	{
 		Spidie_Mover m = Walker ();
 		m.canRotate = false; m.movingSpeed = .5f;
@@ -131,7 +131,7 @@ public class PlayerTests : SceneTest
 
 	// Walking either way, legs cycle F/M/B with the left side out of phase, hands switch, Speed follows, the tail finds tailHeight.
 	[Theory, InlineData (1), InlineData (-1)]
-	public void J20_AnimatorStepsLegsOutOfPhase (float dir)
+	public void AnimatorStepsLegsOutOfPhase (float dir)
 	{
 		Spidie_Animator a = Legs (Walker ());
 		Host.SetAxis ("Horizontal", dir);
@@ -154,7 +154,7 @@ public class PlayerTests : SceneTest
 
 	// A leg whose ray reaches the road in its M phase is locked and blended towards B (a free leg sits at M, 0).
 	[Fact]
-	public void J20_LandedLegIsLockedAndBlendedBack ()
+	public void LandedLegIsLockedAndBlendedBack ()
 	{
 		Spidie_Animator a = Legs (Walker (), 1);
 		Host.SetAxis ("Horizontal", 1);
@@ -164,7 +164,7 @@ public class PlayerTests : SceneTest
 
 	// The speed offset is 0 outside the box and targetValue inside, where the walker steps faster.
 	[Fact]
-	public void J21_StatsChangerSetsSpeedOffsetInsideItsBox ()
+	public void StatsChangerSetsSpeedOffsetInsideItsBox ()
 	{
 		Spidie_Mover m = Walker ();
 		Add<Spidie_StatsChanger> (Make ("Changer"), s => { s.spidie = m.transform; s.scope_bottomLeft = new Vector2 (1, 0); s.scope_upperRight = new Vector2 (10, 5); s.targetValue = .06f; });
@@ -178,7 +178,7 @@ public class PlayerTests : SceneTest
 
 	// After TurnOn movingSpeed falls towards minSpeed near the stopper (at once or in steps); TurnOff freezes it.
 	[Theory, InlineData (0f), InlineData (2f)]
-	public void J21_StopperSlowsTowardsMinSpeedUntilTurnOff (float steps)
+	public void StopperSlowsTowardsMinSpeedUntilTurnOff (float steps)
 	{
 		Spidie_Mover m = Walker ();
 		var s = Add<Spidie_Stopper> (Make ("Stopper", 5), x => { x.spm = m; x.minSpeed = .01f; x.steps = steps; });
@@ -197,7 +197,7 @@ public class PlayerTests : SceneTest
 
 	// Landing plays land+overlap once per entry and not within interval; the hand speaker plays every landing; entered follows.
 	[Fact]
-	public void J22_LandingSoundsThrottledAndHandSpeakerPlaysEachLanding ()
+	public void LandingSoundsThrottledAndHandSpeakerPlaysEachLanding ()
 	{
 		Box ("Ground", 0, 0, 10, 1);
 		GameObject hand = Make ("Hand", 0, 5);
@@ -222,9 +222,9 @@ public class PlayerTests : SceneTest
 		Assert.Equal (new[] { "Hand: land", "Hand: over", "Spk: step" }, Host.Heard.Skip (4));
 	}
 
-	// Mistake: a missing AudioSource or Rigidbody2D logs a warning and disables the landing speaker.
+	// A missing AudioSource or Rigidbody2D logs a warning and disables the landing speaker.
 	[Theory, InlineData (false), InlineData (true)]
-	public void J22_LandingWithoutAudioSourceOrRigidbodyWarnsAndDisables (bool withSource)
+	public void LandingWithoutAudioSourceOrRigidbodyWarnsAndDisables (bool withSource)
 	{
 		GameObject hand = Make ("Hand");
 		if (withSource) Add<AudioSource> (hand); else Add<Rigidbody2D> (hand);
@@ -236,7 +236,7 @@ public class PlayerTests : SceneTest
 
 	// Blades bend by closeness, signed by the side the walker comes from, return (one bouncing), one rustle per approach.
 	[Fact]
-	public void J23_GrassShakerBendsAwayAndReturns ()
+	public void GrassShakerBendsAwayAndReturns ()
 	{
 		Spidie_Mover m = Walker ();
 		GameObject g = Make ("Grass", 3, 1);
@@ -269,7 +269,7 @@ public class PlayerTests : SceneTest
 
 	// Shakables sway to shakeAngle (+offset) by the walker direction, lurch by lurchPower, and freeze when it stops.
 	[Fact]
-	public void J23_SpidieGrassShakerSwaysAndLurchesWithTheWalker ()
+	public void SpidieGrassShakerSwaysAndLurchesWithTheWalker ()
 	{
 		Spidie_Animator sa = Legs (Walker ());
 		GameObject g = Make ("Grass", 3, 1);
@@ -292,9 +292,9 @@ public class PlayerTests : SceneTest
 		Assert.Equal (-15f, Z (a));
 	}
 
-	// Mistake: no shakables or no animator logs an error and nothing moves.
+	// No shakables or no animator logs an error and nothing moves.
 	[Theory, InlineData (true), InlineData (false)]
-	public void J23_SpidieGrassShakerWithoutShakablesOrAnimatorErrsAndStaysStill (bool noAnimator)
+	public void SpidieGrassShakerWithoutShakablesOrAnimatorErrsAndStaysStill (bool noAnimator)
 	{
 		Spidie_Animator sa = Legs (Walker ());
 		Transform a = Make ("A", 3, 1).transform;
@@ -307,7 +307,7 @@ public class PlayerTests : SceneTest
 
 	// The flower takes its playthrough position, leans with the walker and back, blooms once (light fade, flare, sprite, effect, sound) and closes.
 	[Fact]
-	public void J23_FlowerShakerLeansAndBlooms ()
+	public void FlowerShakerLeansAndBlooms ()
 	{
 		Spidie_Animator sa = Legs (Walker ());
 		Controller ();
@@ -346,7 +346,7 @@ public class PlayerTests : SceneTest
 
 	// A flower not flagged for the playthrough destroys itself; without three flags it warns and stays.
 	[Theory, InlineData (false), InlineData (true)]
-	public void J23_FlowerShakerGoneOffItsPlaythroughOrWarnsWithoutFlags (bool flags)
+	public void FlowerShakerGoneOffItsPlaythroughOrWarnsWithoutFlags (bool flags)
 	{
 		Controller ();
 		GameObject f = Make ("Flower");

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J01-J05: parallax, loopers, clouds, emitters and instant movers.</summary>
+/// <summary>Parallax, loopers, clouds, emitters and instant movers.</summary>
 public class SceneryTests : SceneTest
 {
 	[Fact]

@@ -44,7 +44,7 @@ public class TextToolsTests : SceneTest
 		return dir;
 	}
 
-	/// <summary>J40: the file replaces captions (line break, scale, font, invariables), then codes split into icons right to left.</summary>
+	/// <summary>The file replaces captions (line break, scale, font, invariables), then codes split into icons right to left.</summary>
 	[Fact]
 	public void TextCoordinatorTranslatesAndSplitsCaptions ()
 	{
@@ -89,7 +89,7 @@ public class TextToolsTests : SceneTest
 		Assert.True (b.transform.position.x > hash.position.x && at.position.x > b.transform.position.x);
 	}
 
-	/// <summary>J40: with the default empty linebreak and a culture that writes a decimal comma, "1.5" still scales by 1.5.</summary>
+	/// <summary>With the default empty linebreak and a culture that writes a decimal comma, "1.5" still scales by 1.5.</summary>
 	[Fact]
 	public void TextCoordinatorEmptyLinebreakAndDotScaleInAnyCulture ()
 	{
@@ -103,7 +103,7 @@ public class TextToolsTests : SceneTest
 		Assert.Equal (0.15f, two.characterSize, 4);
 	}
 
-	/// <summary>J40 Mistake: a missing translation file warns and leaves captions as they were.</summary>
+	/// <summary>A missing translation file warns and leaves captions as they were.</summary>
 	[Fact]
 	public void TextCoordinatorMissingFileWarns ()
 	{
@@ -115,7 +115,7 @@ public class TextToolsTests : SceneTest
 		Assert.Contains ("Warning: There's no en.txt file. (TC)", Host.Logged);
 	}
 
-	/// <summary>J41: TextEffect jitters and restores UI font sizes.</summary>
+	/// <summary>TextEffect jitters and restores UI font sizes.</summary>
 	[Fact]
 	public void TextEffectJittersFontSizes ()
 	{
@@ -133,7 +133,7 @@ public class TextToolsTests : SceneTest
 		Assert.True (seen.Count > 1);
 	}
 
-	/// <summary>J41: TextMeshEffect waits for TurnOn, jitters and restores scale, follows its target, hides on TurnOff.</summary>
+	/// <summary>TextMeshEffect waits for TurnOn, jitters and restores scale, follows its target, hides on TurnOff.</summary>
 	[Fact]
 	public void TextMeshEffectShowsShakesAndFollows ()
 	{
@@ -163,7 +163,7 @@ public class TextToolsTests : SceneTest
 		Assert.False (mr.enabled);
 	}
 
-	/// <summary>J42: leaf systems are lent to targets, follow them for lifeTime and stop; a full pool or canEmitLeaves false drops the call.</summary>
+	/// <summary>Leaf systems are lent to targets, follow them for lifeTime and stop; a full pool or canEmitLeaves false drops the call.</summary>
 	[Fact]
 	public void FallenLeafEmitterLendsIdleSystems ()
 	{
@@ -203,7 +203,7 @@ public class TextToolsTests : SceneTest
 		Assert.False (ps[0].isPlaying);
 	}
 
-	/// <summary>J42: a fallen leaf drifts left and down, turns, fades over startFadeSec and is destroyed after lifeTime.</summary>
+	/// <summary>A fallen leaf drifts left and down, turns, fades over startFadeSec and is destroyed after lifeTime.</summary>
 	[Fact]
 	public void FallenLeafDriftsFadesAndDies ()
 	{
@@ -244,7 +244,7 @@ public class TextToolsTests : SceneTest
 		});
 	}
 
-	/// <summary>J43: each interval near groups are enabled, far ones disabled with their shakers' audio; unchanged groups are not touched.</summary>
+	/// <summary>Each interval near groups are enabled, far ones disabled with their shakers' audio; unchanged groups are not touched.</summary>
 	[Fact]
 	public void CullingMachineTogglesGroupsByDistance ()
 	{
@@ -269,7 +269,7 @@ public class TextToolsTests : SceneTest
 		Assert.False (far.Item1.enabled);
 	}
 
-	/// <summary>J43: Reset applies the distances at once; EnableAll turns every group on.</summary>
+	/// <summary>Reset applies the distances at once; EnableAll turns every group on.</summary>
 	[Fact]
 	public void CullingMachineResetAndEnableAll ()
 	{
@@ -300,7 +300,7 @@ public class TextToolsTests : SceneTest
 
 	static void Type (params KeyCode[] keys) { foreach (KeyCode k in keys) Press (k); }
 
-	/// <summary>J44: once mode sends messageTurnOn a single time for the typed sequence.</summary>
+	/// <summary>Once mode sends messageTurnOn a single time for the typed sequence.</summary>
 	[Fact]
 	public void CommandMachineOnceSendsTurnOnOnce ()
 	{
@@ -314,7 +314,7 @@ public class TextToolsTests : SceneTest
 		Assert.False (fx.shake);
 	}
 
-	/// <summary>J44: toggle mode alternates messageTurnOn and messageTurnOff.</summary>
+	/// <summary>Toggle mode alternates messageTurnOn and messageTurnOff.</summary>
 	[Fact]
 	public void CommandMachineToggles ()
 	{
@@ -327,7 +327,7 @@ public class TextToolsTests : SceneTest
 		Assert.True (fx.shake);
 	}
 
-	/// <summary>J44 Mistake: a wrong key restarts the sequence; an empty message sends nothing.</summary>
+	/// <summary>A wrong key restarts the sequence; an empty message sends nothing.</summary>
 	[Fact]
 	public void CommandMachineWrongKeyAndEmptyMessage ()
 	{
@@ -343,7 +343,7 @@ public class TextToolsTests : SceneTest
 		Assert.Empty (Host.Logged);
 	}
 
-	/// <summary>J45: keys move the target (up beats down, right beats left), speed keys step and reset, TurnOn/TurnOff take and give the camera's follow.</summary>
+	/// <summary>Keys move the target (up beats down, right beats left), speed keys step and reset, TurnOn/TurnOff take and give the camera's follow.</summary>
 	[Fact]
 	public void ObjectMoverMovesByKeysAndSpeed ()
 	{
@@ -376,7 +376,7 @@ public class TextToolsTests : SceneTest
 		Assert.Equal (p, cam.transform.position);
 	}
 
-	/// <summary>J45: with useJoystick the axes move the target at speed.</summary>
+	/// <summary>With useJoystick the axes move the target at speed.</summary>
 	[Fact]
 	public void ObjectMoverMovesByAxes ()
 	{
@@ -388,7 +388,7 @@ public class TextToolsTests : SceneTest
 		Near (new Vector3 (-2, 1, 0), t.position);
 	}
 
-	/// <summary>J46: readouts fill result once per request.</summary>
+	/// <summary>Readouts fill result once per request.</summary>
 	[Fact]
 	public void ReadoutsFillResultOncePerRequest ()
 	{
@@ -417,7 +417,7 @@ public class TextToolsTests : SceneTest
 		Assert.Equal (Vector3.zero, other.result);
 	}
 
-	/// <summary>J47: Test_AnimTester's buttons set one trigger and reset the other.</summary>
+	/// <summary>Test_AnimTester's buttons set one trigger and reset the other.</summary>
 	[Fact]
 	public void AnimTesterButtonsSetTriggers ()
 	{
@@ -431,7 +431,7 @@ public class TextToolsTests : SceneTest
 		Assert.False (anim.GetTrigger ("TurnOn"));
 	}
 
-	/// <summary>J47: Test_DebEmitter emits copies in a row, deletes the newest count, deletes all, and changes its count.</summary>
+	/// <summary>Test_DebEmitter emits copies in a row, deletes the newest count, deletes all, and changes its count.</summary>
 	[Fact]
 	public void DebEmitterEmitsAndDeletes ()
 	{
@@ -463,7 +463,7 @@ public class TextToolsTests : SceneTest
 		Assert.Empty (xs ());
 	}
 
-	/// <summary>J47: Test_DebToggleButton flips FallenLeafEmitter.canEmitLeaves.</summary>
+	/// <summary>Test_DebToggleButton flips FallenLeafEmitter.canEmitLeaves.</summary>
 	[Fact]
 	public void DebToggleButtonFlipsLeaves ()
 	{
@@ -476,7 +476,7 @@ public class TextToolsTests : SceneTest
 		Assert.True (em.canEmitLeaves);
 	}
 
-	/// <summary>J48: the FPS counter writes current, lowest and highest each second, and memory.</summary>
+	/// <summary>The FPS counter writes current, lowest and highest each second, and memory.</summary>
 	[Fact]
 	public void FpsCounterWritesRates ()
 	{
@@ -498,7 +498,7 @@ public class TextToolsTests : SceneTest
 		Assert.Matches ("^TotalReservedMem: \\d+kb$", re.text);
 	}
 
-	/// <summary>J49: Test_AngleTester aims, centres and stretches between two points; Test_Follower follows and turns at rotateSpeed.</summary>
+	/// <summary>Test_AngleTester aims, centres and stretches between two points; Test_Follower follows and turns at rotateSpeed.</summary>
 	[Fact]
 	public void AngleTesterAndFollower ()
 	{
@@ -518,7 +518,7 @@ public class TextToolsTests : SceneTest
 		Assert.Equal (45f, fol.transform.eulerAngles.z, 3);
 	}
 
-	/// <summary>J49: Test_ForceToPos, Test_MTAngle, Test_MtTest and Test_V2MTowards move to their goals.</summary>
+	/// <summary>Test_ForceToPos, Test_MTAngle, Test_MtTest and Test_V2MTowards move to their goals.</summary>
 	[Fact]
 	public void MoversReachTheirGoals ()
 	{
@@ -547,7 +547,7 @@ public class TextToolsTests : SceneTest
 		Assert.False (mta.doit);
 	}
 
-	/// <summary>J49: Test_Rotator points leg 3's up axis from edge 3 at the ray's hit, or copies edge 2 when nothing is hit.</summary>
+	/// <summary>Test_Rotator points leg 3's up axis from edge 3 at the ray's hit, or copies edge 2 when nothing is hit.</summary>
 	[Fact]
 	public void RotatorAimsLegAtHit ()
 	{
@@ -568,7 +568,7 @@ public class TextToolsTests : SceneTest
 		Assert.Equal (40f, legs[3].eulerAngles.z, 3);
 	}
 
-	/// <summary>J49: Test_Leg sets each joint's motor speed per step and wraps to the first step.</summary>
+	/// <summary>Test_Leg sets each joint's motor speed per step and wraps to the first step.</summary>
 	[Fact]
 	public void LegStepsMotorSpeeds ()
 	{
@@ -585,7 +585,7 @@ public class TextToolsTests : SceneTest
 		Assert.Equal (10f, j[0].motor.motorSpeed);
 	}
 
-	/// <summary>J50: Test_AngleChecker lights within the angle; Test_ColliderTurnOn toggles every collider; Test_TexSizeChanger resizes once.</summary>
+	/// <summary>Test_AngleChecker lights within the angle; Test_ColliderTurnOn toggles every collider; Test_TexSizeChanger resizes once.</summary>
 	[Fact]
 	public void AngleCheckerColliderAndTexture ()
 	{
@@ -611,7 +611,7 @@ public class TextToolsTests : SceneTest
 		Assert.True (c1.enabled && c2.enabled);
 	}
 
-	/// <summary>J50: Test_TextEnabler toggles its text by key, ignoring presses for inputInt after each toggle.</summary>
+	/// <summary>Test_TextEnabler toggles its text by key, ignoring presses for inputInt after each toggle.</summary>
 	[Fact]
 	public void TextEnablerTogglesByKey ()
 	{
@@ -625,7 +625,7 @@ public class TextToolsTests : SceneTest
 		Assert.True (gt.enabled);
 	}
 
-	/// <summary>J50: Test_ShowSomethings logs the frame time; Test_DebLandThermo spans startPosition to landThermoLength past itself.</summary>
+	/// <summary>Test_ShowSomethings logs the frame time; Test_DebLandThermo spans startPosition to landThermoLength past itself.</summary>
 	[Fact]
 	public void ShowSomethingsAndLandThermo ()
 	{
@@ -637,7 +637,7 @@ public class TextToolsTests : SceneTest
 		Assert.Equal (new Vector2 (8, 2), Field<Vector2> (th, "endPos"));
 	}
 
-	/// <summary>J50: Test_SyncLghtNSpr fades sprite colour and light intensity from max to min over each interval.</summary>
+	/// <summary>Test_SyncLghtNSpr fades sprite colour and light intensity from max to min over each interval.</summary>
 	[Fact]
 	public void SyncLightAndSpriteFade ()
 	{
@@ -657,7 +657,7 @@ public class TextToolsTests : SceneTest
 		Assert.Equal (2f, li.intensity, 4);
 	}
 
-	/// <summary>J50: Test_LerpWithScreenSize sets alpha 1 at the screen centre, fading to 0 at offset pixels past each edge.</summary>
+	/// <summary>Test_LerpWithScreenSize sets alpha 1 at the screen centre, fading to 0 at offset pixels past each edge.</summary>
 	[Theory]
 	[InlineData (0f, 1f)]
 	[InlineData (-8.8888889f, 1f / 3f)]

@@ -58,9 +58,9 @@ public class WindCameraEventTests : SceneTest
 		return bc;
 	}
 
-	/// <summary>J06: gusts run from the controller to endPosition with random values, repeat after the interval; trees and grass bend and return, a disabled one stays still; the bending tree alone gets leaves at its trunk.</summary>
+	/// <summary>Gusts run from the controller to endPosition with random values, repeat after the interval; trees and grass bend and return, a disabled one stays still; the bending tree alone gets leaves at its trunk.</summary>
 	[Fact]
-	public void J06_GustsRepeatAndBendShakables ()
+	public void GustsRepeatAndBendShakables ()
 	{
 		var wb = Wind (c => { c.speedOffset = 5; c.windPowerOffset = 1; c.windTimeOffset = 0.5f; c.intervalOffset = 0.5f; });
 		Transform trunk = Make ("Trunk").transform;
@@ -98,9 +98,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (0f, Z (grass.transform));
 	}
 
-	/// <summary>J07: the rain is tilted and weighed while the gust passes, restored after, and again on the next gust.</summary>
+	/// <summary>The rain is tilted and weighed while the gust passes, restored after, and again on the next gust.</summary>
 	[Fact]
-	public void J07_RainDrifterTiltsRainPerGust ()
+	public void RainDrifterTiltsRainPerGust ()
 	{
 		var wb = Wind ();
 		GameObject rain = Make ("Rain");
@@ -116,9 +116,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (new[] { 30f, 2f }, new[] { ps.startRotation, ps.gravityModifier });
 	}
 
-	/// <summary>J08: the ball wanders in range, sets volume and pan by the player's distance, hums again when the player comes back, then bursts at lifeTime and is destroyed.</summary>
+	/// <summary>The ball wanders in range, sets volume and pan by the player's distance, hums again when the player comes back, then bursts at lifeTime and is destroyed.</summary>
 	[Fact]
-	public void J08_BallLightningWandersSoundsAndBursts ()
+	public void BallLightningWandersSoundsAndBursts ()
 	{
 		Transform player = Add<Spidie_Mover> (Make ("Player", 3), m => m.enabled = false).transform;
 		var bl = Ball ();
@@ -147,9 +147,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.False (ps.isPlaying);
 	}
 
-	/// <summary>J08: a gust passing the ball blows it left at power times speed times offset, and it bursts once and is destroyed before the next gust.</summary>
+	/// <summary>A gust passing the ball blows it left at power times speed times offset, and it bursts once and is destroyed before the next gust.</summary>
 	[Fact]
-	public void J08_BallLightningBlownByWind ()
+	public void BallLightningBlownByWind ()
 	{
 		Wind (c => { c.baseWindPower = 3; c.intervalTimeSec = 100; });
 		var bl = Ball (b => { b.receiveWind = true; b.lifeTime = 100; b.wn_powerOffset = .5f; b.id_horizMaxSpeed = 1; b.dst_lgtInSpeed = 1; });
@@ -162,9 +162,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.False (bl);
 	}
 
-	/// <summary>J08 Mistake: with no Spidie_Mover the audio is dropped and never touched.</summary>
+	/// <summary>With no Spidie_Mover the audio is dropped and never touched.</summary>
 	[Fact]
-	public void J08_NoSpidieMoverDropsAudio ()
+	public void NoSpidieMoverDropsAudio ()
 	{
 		var bl = Ball ();
 		var aus = bl.GetComponent<AudioSource> ();
@@ -174,9 +174,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (1f, aus.volume);
 	}
 
-	/// <summary>J09: a gust passing grass near the target plays a clip, which fades after the gust's time; grass out of range stays silent.</summary>
+	/// <summary>A gust passing grass near the target plays a clip, which fades after the gust's time; grass out of range stays silent.</summary>
 	[Fact]
-	public void J09_GrassShakingRustlesAndFades ()
+	public void GrassShakingRustlesAndFades ()
 	{
 		var wb = Wind ();
 		Transform p = Make ("Player", 1).transform;
@@ -191,13 +191,13 @@ public class WindCameraEventTests : SceneTest
 		Assert.Single (Host.Heard);
 	}
 
-	/// <summary>J09 Mistake: a missing target, clips, AudioSource or wind warns and stays idle.</summary>
+	/// <summary>A missing target, clips, AudioSource or wind warns and stays idle.</summary>
 	[Theory]
 	[InlineData (0)]
 	[InlineData (1)]
 	[InlineData (2)]
 	[InlineData (3)]
-	public void J09_GrassShakingMissingPartWarns (int omit)
+	public void GrassShakingMissingPartWarns (int omit)
 	{
 		Rustle ("Grass", 0, Make ("Player", 1).transform, Wind (), omit);
 		Host.Run (1);
@@ -205,9 +205,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.Empty (Host.Heard);
 	}
 
-	/// <summary>J24: the camera waits until the walker has moved startMovingValue, then follows with the y offset.</summary>
+	/// <summary>The camera waits until the walker has moved startMovingValue, then follows with the y offset.</summary>
 	[Fact]
-	public void J24_CameraFollowsAfterStartMovingValue ()
+	public void CameraFollowsAfterStartMovingValue ()
 	{
 		GameObject p = Make ("Player");
 		var spa = Add<Spidie_Animator> (p, a => a.enabled = false);
@@ -224,9 +224,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.True (cc.transform.position == new Vector3 (3, 1, -10));
 	}
 
-	/// <summary>J24: a look-at marker turns look-at on near it, sets the ratio (capped) as the target nears, and off when it leaves.</summary>
+	/// <summary>A look-at marker turns look-at on near it, sets the ratio (capped) as the target nears, and off when it leaves.</summary>
 	[Fact]
-	public void J24_LookAtMarkerBlendsCamera ()
+	public void LookAtMarkerBlendsCamera ()
 	{
 		Transform p = Make ("Player").transform;
 		var cc = Cam (c => c.target = p);
@@ -251,9 +251,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (20f, cc.transform.position.x, 2);
 	}
 
-	/// <summary>J24: Shake rolls with shrinking swings and settles to 0; ShakeAWhile swings for its time, then settles.</summary>
+	/// <summary>Shake rolls with shrinking swings and settles to 0; ShakeAWhile swings for its time, then settles.</summary>
 	[Fact]
-	public void J24_CameraShakes ()
+	public void CameraShakes ()
 	{
 		var cc = Cam (c => { c.followTarget = false; c.sk_maxAngle = 10; c.sk_speed = 2; c.sk_times = 3; c.skw_maxAngle = 5; c.skw_speed = 2; c.skw_timeSec = 1; });
 		Host.Frame ();
@@ -275,9 +275,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (new[] { 0f, 0f, 0f }, Roll (0.5f));
 	}
 
-	/// <summary>J24: FadeOut and FadeIn reach the GameController's fade image.</summary>
+	/// <summary>FadeOut and FadeIn reach the GameController's fade image.</summary>
 	[Fact]
-	public void J24_CameraFadesThroughGameController ()
+	public void CameraFadesThroughGameController ()
 	{
 		var img = Add<Image> (Make ("Fade"), i => i.color = new Color (0, 0, 0, 0));
 		var cc = Cam (c => c.followTarget = false);
@@ -294,9 +294,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.False (img.enabled);
 	}
 
-	/// <summary>J24 Mistake: a fade with no GameController logs its error (then fails on the missing controller).</summary>
+	/// <summary>A fade with no GameController logs its error (then fails on the missing controller).</summary>
 	[Fact]
-	public void J24_FadeWithoutGameControllerLogsError ()
+	public void FadeWithoutGameControllerLogsError ()
 	{
 		var cc = Cam (c => c.followTarget = false);
 		Host.Frame ();
@@ -304,9 +304,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.Contains ("Error: There's no GameController object. Check current scene stats.", Host.Logged);
 	}
 
-	/// <summary>J25: the camera background and an image's RGB (keeping alpha) go from originalColor to targetColor over speedSec.</summary>
+	/// <summary>The camera background and an image's RGB (keeping alpha) go from originalColor to targetColor over speedSec.</summary>
 	[Fact]
-	public void J25_ColorChangerFadesCameraAndImage ()
+	public void ColorChangerFadesCameraAndImage ()
 	{
 		var cam = Add<Camera> (Make ("Cam"));
 		var img = Add<Image> (Make ("Img"));
@@ -320,9 +320,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (new Color (0, 0, 1, 0.4f), img.color);
 	}
 
-	/// <summary>J25: DinamicDirLight sets intensity from the target's x, rising to middlePos and falling to rightPos (point) or flat; outside it keeps the last.</summary>
+	/// <summary>DinamicDirLight sets intensity from the target's x, rising to middlePos and falling to rightPos (point) or flat; outside it keeps the last.</summary>
 	[Fact]
-	public void J25_DinamicDirLightFollowsTargetX ()
+	public void DinamicDirLightFollowsTargetX ()
 	{
 		Transform t = Make ("Target", -5).transform;
 		var pl = Add<Light> (Make ("Point"));
@@ -342,7 +342,7 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (new[] { 1f, 4f }, At (25));
 	}
 
-	/// <summary>J26: in each mode the Distance switch acts on the event when the target comes near and does the opposite when it leaves.</summary>
+	/// <summary>In each mode the Distance switch acts on the event when the target comes near and does the opposite when it leaves.</summary>
 	[Theory]
 	[InlineData (DS.Mode.TurnOnMethod)]
 	[InlineData (DS.Mode.TurnOffMethod)]
@@ -350,7 +350,7 @@ public class WindCameraEventTests : SceneTest
 	[InlineData (DS.Mode.TurnOffAnimator)]
 	[InlineData (DS.Mode.TurnOnCollider)]
 	[InlineData (DS.Mode.TurnOffCollider)]
-	public void J26_DistanceSwitchModes (DS.Mode mode)
+	public void DistanceSwitchModes (DS.Mode mode)
 	{
 		bool on = mode.ToString ().StartsWith ("TurnOn");
 		GameObject ev = Make ("Event");
@@ -366,9 +366,9 @@ public class WindCameraEventTests : SceneTest
 		}
 	}
 
-	/// <summary>J26: an OnlyOnce switch fires a single time.</summary>
+	/// <summary>An OnlyOnce switch fires a single time.</summary>
 	[Fact]
-	public void J26_OnlyOnceFiresOnce ()
+	public void OnlyOnceFiresOnce ()
 	{
 		Transform t = Make ("Target", 1).transform;
 		var bc = Switch (t, DS.SwitchType.OnlyOnce);
@@ -382,9 +382,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.True (bc.enabled);
 	}
 
-	/// <summary>J26: with checkWatings both switch types fire only after timeSec in range; Distance turns back at once on leaving and waits again.</summary>
+	/// <summary>With checkWatings both switch types fire only after timeSec in range; Distance turns back at once on leaving and waits again.</summary>
 	[Fact]
-	public void J26_WaitingDelaysSwitch ()
+	public void WaitingDelaysSwitch ()
 	{
 		Transform t = Make ("Target", 1).transform;
 		var once = Switch (t, DS.SwitchType.OnlyOnce, 0.5f);
@@ -403,9 +403,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.False (dist.enabled);
 	}
 
-	/// <summary>J26 Mistake: a null targetTrans is logged and the switch disabled.</summary>
+	/// <summary>A null targetTrans is logged and the switch disabled.</summary>
 	[Fact]
-	public void J26_NullTargetTransDisablesSwitch ()
+	public void NullTargetTransDisablesSwitch ()
 	{
 		var sw = Add<DS> (Make ("Switch"), s => s.targetEvent = Make ("Event"));
 		Host.Frame ();
@@ -413,9 +413,9 @@ public class WindCameraEventTests : SceneTest
 		Assert.False (sw.enabled);
 	}
 
-	/// <summary>J26: TurnOnEverythings turns off at start, on after its on-timer, off after its off-timer; text covers own meshes, chi_sprite own and child sprites.</summary>
+	/// <summary>TurnOnEverythings turns off at start, on after its on-timer, off after its off-timer; text covers own meshes, chi_sprite own and child sprites.</summary>
 	[Fact]
-	public void J26_TurnOnEverythingsFlagsAndTimers ()
+	public void TurnOnEverythingsFlagsAndTimers ()
 	{
 		GameObject p = Make ("P");
 		GameObject c = Make ("C", 0, 0, p.transform);
@@ -432,13 +432,13 @@ public class WindCameraEventTests : SceneTest
 		Assert.Equal (new[] { false, false, true, false }, S ());
 	}
 
-	/// <summary>J26: Ins_SortingChanger sets layer and order on a sprite or a TextMesh's renderer at Start (start mode) or on TurnOn (method mode).</summary>
+	/// <summary>Ins_SortingChanger sets layer and order on a sprite or a TextMesh's renderer at Start (start mode) or on TurnOn (method mode).</summary>
 	[Theory]
 	[InlineData (SC.Mode.start, SC.Type.sprite)]
 	[InlineData (SC.Mode.start, SC.Type.text)]
 	[InlineData (SC.Mode.method, SC.Type.sprite)]
 	[InlineData (SC.Mode.method, SC.Type.text)]
-	public void J26_SortingChanger (SC.Mode mode, SC.Type type)
+	public void SortingChanger (SC.Mode mode, SC.Type type)
 	{
 		GameObject t = Make ("T");
 		Renderer r = type == SC.Type.sprite ? Add<SpriteRenderer> (t) : Add<MeshRenderer> (t);
