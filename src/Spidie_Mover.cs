@@ -179,7 +179,7 @@ public class Spidie_Mover : MonoBehaviour
         #region : Initialize Part :
         trans = transform;
 
-        if ((bool)GetComponent<Rigidbody2D> ())
+        if (GetComponent<Rigidbody2D> ())
         {
             rigid = GetComponent<Rigidbody2D> ();
         }   // Physics

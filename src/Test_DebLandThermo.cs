@@ -19,7 +19,7 @@ public class Test_DebLandThermo : MonoBehaviour {
 	void Update () {
         // The line runs from the fixed x startPosition to landThermoLength past this object, at
         // the object's height.
-        startPos = endPos = (Vector2)_tra.position;
+        startPos = endPos = _tra.position;
         startPos.x = startPosition;
         endPos.x += landThermoLength;
 

@@ -80,8 +80,8 @@ public class Test_Rotator : MonoBehaviour {
 	void Update () {
         // The ray points from the caster's parent out through the caster; the caster needs a
         // parent.
-        rayDir = (Vector2)(rayCaster0.position - rayCaster0.parent.position);
-        curLand = Physics2D.Raycast((Vector2)rayCaster0.position, rayDir, rayDistance, roadLayer);
+        rayDir = rayCaster0.position - rayCaster0.parent.position;
+        curLand = Physics2D.Raycast(rayCaster0.position, rayDir, rayDistance, roadLayer);
 
         if(curLand.transform!=null){
             curLandName = curLand.transform.name;
