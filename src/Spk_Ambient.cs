@@ -456,7 +456,7 @@ public class Spk_Ambient : MonoBehaviour {
 
 
 				int k = 0;
-				for (int i=0; i<wsp_clips.Length; i++) { // положить то, что не слагаемое по id
+				for (int i=0; i<wsp_clips.Length; i++) { // keep every entry but the one at id
 					if (i != id) {
 						_wsp_clips[k] = wsp_clips[i];
 						_wsp_maxVolume[k] = wsp_maxVolume[i];
