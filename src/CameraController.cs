@@ -190,7 +190,8 @@ public class CameraController : MonoBehaviour
 			{
 				tarPos.z = oriZ;
 				v3 = trans.position;
-				// Smooth time is in sixtieths of a second, so the follow lag is the same at any frame rate.
+				// Smooth time is in sixtieths of a second, so the follow lag is the same at any frame
+				// rate.
 				v3.x = Mathf.SmoothDamp(v3.x, tarPos.x, ref curCamVel.x, camCloseToTargetSpeed / 60f);
 				v3.y = Mathf.SmoothDamp(v3.y, tarPos.y, ref curCamVel.y, camCloseToTargetSpeedY / 60f);
 				v3.z = oriZ;

@@ -556,7 +556,8 @@ public class Spidie_Mover : MonoBehaviour
         }
         ltstClcdAng = curCalcTarAng;
 
-        // rotating is the shortest angle difference, so a step across 0 and 360 counts as a small turn.
+        // rotating is the shortest angle difference, so a step across 0 and 360 counts as a small
+        // turn.
         if (Mathf.Abs (Mathf.DeltaAngle (curAng, curFinTarAng)) > ignNumForFinAng)
         {
             rotating = true;

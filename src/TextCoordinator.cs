@@ -134,7 +134,8 @@ public class TextCoordinator : MonoBehaviour
 					str_offt = texts [cur].Substring (texts [cur].LastIndexOfAny (chaSplitChar) + 1);
 					str_offt = str_offt.Trim ();
 					// An unparsable or zero scale falls back to 1, so a caption is never shrunk to
-					// nothing. Example: "Hi|Hola|1.5" gives characterSize x1.5, with a dot in any culture.
+					// nothing. Example: "Hi|Hola|1.5" gives characterSize x1.5, with a dot in any
+					// culture.
 					if (!float.TryParse (str_offt, NumberStyles.Float, CultureInfo.InvariantCulture, out str_offs [cur])) {
 						str_offs [cur] = 1;
 					}
@@ -158,7 +159,8 @@ public class TextCoordinator : MonoBehaviour
 
 			for (cur = 0; cur < str_trns.Length; cur++) {
 				// The linebreak token in a translation becomes a real newline, e.g. "A<br>B" with
-				// linebreak "<br>" shows two lines; an empty linebreak leaves translations as they are.
+				// linebreak "<br>" shows two lines; an empty linebreak leaves translations as they
+				// are.
 				if (linebreak != "" && str_trns [cur].Contains (linebreak)) {
 					str_trns [cur] = str_trns [cur].Replace (linebreak, "\n");
 				}
